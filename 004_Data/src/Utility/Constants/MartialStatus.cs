@@ -1,0 +1,14 @@
+namespace Data.Utility.Constants
+{
+    public enum MartialStatus
+    {
+        /// <summary>
+        /// Stored as integers.
+        /// </summary>
+        Single = 1,
+        Married = 2,
+        Divorced = 3,
+        Widowed = 4,
+        PreferNotToSay = 5,
+    }
+}
