@@ -1,4 +1,5 @@
 using System;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace Database.Migrations
@@ -7,6 +8,8 @@ namespace Database.Migrations
     /// Adds nullable session and multi-factor tracking columns to AspNetUsers; Down removes the
     /// same five columns, so every value stored in them is lost on rollback.
     /// </summary>
+    [DbContext(typeof(ApplicationDbContext))]
+    [Migration("20260128090000_AddSessionManagementColumns")]
     public class AddSessionManagementColumns : Migration
     {
         protected override void Up(MigrationBuilder migrationBuilder)

@@ -88,7 +88,7 @@ namespace TallaNo.Middlewares
                         
                         // Get timeout from parent user
                         int timeoutMinutes = 0;
-                        if (parentUser == null || parentUser.LogoutTimeoutType == Models.VM.LogoutTimeoutTypeEnum.None)
+                        if (parentUser == null || parentUser.LogoutTimeoutType == Models.VM.LogoutTimeoutTypeEnum.Default)
                         {
                             // Default to 30 minutes if None
                             timeoutMinutes = 30;

@@ -78,8 +78,8 @@ namespace TallaNo.ServiceWorkers
                 // Only parent users are reset since LastResetAt is stored at the parent level
                 // Child users inherit their parent's reset status
                 var resetCount = await dbContext.Users
-                    .Where(u => string.IsNullOrEmpty(u.ParentId) && u.LastResetAt != null)
-                    .ExecuteUpdateAsync(setters => setters.SetProperty(u => u.LastResetAt, resetUtcDate));
+                    .Where(u => string.IsNullOrEmpty(u.ParentId) && u.LastSessionResetDate != null)
+                    .ExecuteUpdateAsync(setters => setters.SetProperty(u => u.LastSessionResetDate, resetUtcDate));
 
                 _logger.LogInformation(
                     "Terminated sessions at midnight UTC for {ParentCount} parent users (reset at {ResetUtcDate}).",

@@ -1,4 +1,3 @@
-using static Models.Utility.Constants;
 
 namespace Models.DB
 {

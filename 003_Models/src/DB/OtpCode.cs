@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Models.Utility;
+using Models.Utility.Constants;
 using Models.DB.Users;
 namespace Models.DB
 {
@@ -20,10 +20,10 @@ namespace Models.DB
         public string UserId { get; set; } = string.Empty;
 
         [Column(TypeName = "nvarchar(100)")]
-        public Constants.OtpTargetType Target { get; set; }
+        public OtpTargetType Target { get; set; }
 
         [Column(TypeName = "nvarchar(100)")]
-        public Constants.OtpType Type { get; set; }
+        public OtpType Type { get; set; }
 
         /// <summary>
         /// Timestamps are UTC and ExpiresAt has no default, so leaving it unset gives

@@ -1,4 +1,4 @@
-using Models.Utility;
+using Models.Utility.Constants;
 
 namespace Models.Dto.Otp
 {
@@ -8,8 +8,8 @@ namespace Models.Dto.Otp
     /// </summary>
     public class SendOtpRequest
     {
-        public Constants.OtpTargetType TargetType { get; set; }
-        public Constants.OtpType OtpType { get; set; }
+        public OtpTargetType TargetType { get; set; }
+        public OtpType OtpType { get; set; }
     }
 
     public class VerifyOtpRequest
@@ -18,7 +18,7 @@ namespace Models.Dto.Otp
         /// The code is compared as text, so leading zeros are kept.
         /// </summary>
         public string OtpCode { get; set; } = string.Empty;
-        public Constants.OtpTargetType TargetType { get; set; }
-        public Constants.OtpType OtpType { get; set; }
+        public OtpTargetType TargetType { get; set; }
+        public OtpType OtpType { get; set; }
     }
 }

@@ -46,23 +46,23 @@ public class OtpManagerService : IOtpManagerService
                 return new ResponseType { StatusCode = StatusCodes.Status401Unauthorized, Message = "There is no active user session found. Please log in to continue." };
             if (user.ParentId == null)
                 _ = userId;
-            var expiresIn = request.OtpType == OtpType.MFA ? TimeSpan.FromMinutes(1) : TimeSpan.FromMinutes(5);
+            var expiresIn = request.OtpType == OtpType.MFAOTP ? TimeSpan.FromMinutes(1) : TimeSpan.FromMinutes(5);
             var otpCode = await _otpCodeService.GenerateAsync(userId, request.TargetType, request.OtpType, expiresIn);
             otpCode.UpdatedAt = DateTime.UtcNow;
             await _context.SaveChangesAsync();
-            if (request.TargetType == OtpTargetType.EMAIL)
+            if (request.TargetType == OtpTargetType.Email)
             {
                 string subject = string.Empty;
                 string emailBody = string.Empty;
                 switch (otpCode.Type)
                 {
-                    case OtpType.MFA:
+                    case OtpType.MFAOTP:
                         subject = "MFA Verification Code";
                         emailBody = TwoFactorOtp.EmailTemplate(_configuration)
                             .Replace("[[otpcode]]", otpCode.Code)
                             .Replace("[[username]]", (user.FirstName + " " + user.LastName).Trim());
                         break;
-                    case OtpType.RESET_PASSWORD:
+                    case OtpType.PasswordReset:
                         subject = "OTP CODE FOR RESET";
                         emailBody = TwoFactorOtp.EmailTemplate(_configuration)
                             .Replace("[[otpcode]]", otpCode.Code)

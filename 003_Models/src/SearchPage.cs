@@ -1,0 +1,17 @@
+namespace Models;
+
+/// <summary>
+/// A page request and its result: the paging figures, the search term and filter, and the page's rows in Data.
+/// </summary>
+public class SearchPage<T>
+{
+	public int CurrentPage { get; set; } = 1;
+	public int PageSize { get; set; } = 10;
+	public int TotalCount { get; set; }
+	public int TotalPages { get; set; }
+	public bool HasNext { get; set; }
+	public bool HasPrevious { get; set; }
+	public string? SearchTerm { get; set; }
+	public T? FilterBy { get; set; }
+	public object? Data { get; set; }
+}

@@ -1,0 +1,6 @@
+#!/usr/bin/env bash
+# Starts PostgreSQL, the stand-ins and the API on http://127.0.0.1:5000.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+bash scripts/services.sh
+exec dotnet run --project 002_TallaNo/TallaNo.csproj --urls http://127.0.0.1:5000

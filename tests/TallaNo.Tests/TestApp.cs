@@ -1,0 +1,99 @@
+using Data.Utility.Constants;
+using Database;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.IdentityModel.Tokens;
+using Models.DB.Users;
+using System.IdentityModel.Tokens.Jwt;
+using System.Net.Http.Headers;
+using System.Security.Claims;
+using System.Text;
+
+namespace TallaNo.Tests;
+
+/// <summary>
+/// The program on a database of its own, with helpers that store users and sign tokens as a login would.
+/// </summary>
+public class TestApp : WebApplicationFactory<Program>
+{
+    private readonly string database = "tallano_test_" + Guid.NewGuid().ToString("N");
+
+    protected override void ConfigureWebHost(IWebHostBuilder builder)
+    {
+        builder.UseSetting("DatabaseProvider", "PostgreSQL");
+        builder.UseSetting("ConnectionStrings:PostgreSQL",
+            $"Host=127.0.0.1;Port=5432;Database={database};Username=tallano;Password=tallano");
+    }
+
+    public IConfiguration Configuration => Services.GetRequiredService<IConfiguration>();
+
+    public async Task<T> Db<T>(Func<ApplicationDbContext, Task<T>> work)
+    {
+        using var scope = Services.CreateScope();
+        return await work(scope.ServiceProvider.GetRequiredService<ApplicationDbContext>());
+    }
+
+    public Task Db(Func<ApplicationDbContext, Task> work) => Db(async db => { await work(db); return true; });
+
+    public async Task<User> AddUser(Action<User>? setup = null)
+    {
+        var id = Guid.NewGuid().ToString();
+        var user = new User
+        {
+            Id = id,
+            UserName = $"user-{id}@tallano.example",
+            NormalizedUserName = $"USER-{id}@TALLANO.EXAMPLE",
+            Email = $"user-{id}@tallano.example",
+            NormalizedEmail = $"USER-{id}@TALLANO.EXAMPLE",
+            FirstName = "Test",
+            LastName = "User",
+            SecurityStamp = Guid.NewGuid().ToString()
+        };
+        setup?.Invoke(user);
+        await Db(async db => { db.Users.Add(user); await db.SaveChangesAsync(); });
+        return user;
+    }
+
+    public string Token(User user, string role = "Admin", DateTime? issuedAt = null)
+    {
+        var claims = new List<Claim>
+        {
+            new(ClaimTypes.NameIdentifier, user.Id),
+            new(ClaimTypes.Email, user.Email ?? ""),
+            new(ClaimTypes.Role, role),
+            new(CustomClaimTypes.UserParentId, user.ParentId ?? ""),
+            new(CustomClaimTypes.OwnerId, user.AdminId ?? user.Id),
+            new(CustomClaimTypes.TenantId, user.TenantId?.ToString() ?? ""),
+            new(CustomClaimTypes.Timezone, "UTC"),
+            new(CustomClaimTypes.DateFormat, "MM/dd/yyyy"),
+            new(CustomClaimTypes.TimeFormat, "hh:mm tt"),
+            new(CustomClaimTypes.AlwaysUniqueId, Guid.NewGuid().ToString())
+        };
+        var issued = issuedAt ?? DateTime.UtcNow;
+        var key = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(Configuration["Jwt:JwtKey"]!));
+        var token = new JwtSecurityToken(Configuration["Jwt:Issuer"], Configuration["Jwt:Audience"], claims,
+            notBefore: issued, expires: issued.AddDays(1), signingCredentials: new SigningCredentials(key, SecurityAlgorithms.HmacSha256));
+        token.Payload["iat"] = new DateTimeOffset(issued).ToUnixTimeSeconds();
+        return new JwtSecurityTokenHandler().WriteToken(token);
+    }
+
+    public HttpClient Client(string? token = null)
+    {
+        var client = CreateClient();
+        if (token != null)
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return client;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+        {
+            try { Db(db => db.Database.EnsureDeletedAsync()).GetAwaiter().GetResult(); } catch { }
+        }
+        base.Dispose(disposing);
+    }
+}
