@@ -9,10 +9,7 @@ using Models.Dto;
 using Models.Dto.CategoriesSpecialty;
 using Models.Dto.CategoriesSpeciality;
 using Models.Dto.Clients;
-using Models.Dto.CoverImages;
 using Models.Dto.CustomFields;
-using Models.Dto.EntityRequest;
-using Models.Dto.Organizations;
 using Models.Dto.Reports;
 using Models.Dto.Roles;
 using Models.Dto.Surveys;
@@ -27,11 +24,8 @@ using Models.DB.Surveys;
 using Models.DB.Roles;
 using Models.DB.Users;
 using Models.VM;
-using Models.Dto.Organization;
 using Models.Utility.Constants;
 using Attachments = Models.DB.Attachments;
-using Models.Dto.EntityMenus;
-using Models.Dto.Forms;
 
 namespace TallaNo
 {

@@ -8,7 +8,6 @@ using Models.DB.Users;
 using Models.Dto;
 using Models.Dto.Roles;
 using Models.VM;
-using Models.VM.Roles;
 
 namespace TallaNo
 {

@@ -63,100 +63,99 @@ public enum SpecialityRequestColumns
 }
 
 /// <summary>
-/// nameof yields only the final identifier, so these labels are the SurveyResponseVM property
+/// nameof yields only the final identifier, so these labels are the SurveyReportDto property
 /// names; renaming one of those properties changes the label here.
 /// </summary>
 public enum SurveyReportColumns
 {
-    [Display(Name = nameof(Models.VM.Reports.SurveyResponseVM.CustomerName))]
+    [Display(Name = nameof(Models.Dto.Reports.SurveyReportDto.CustomerName))]
     CustomerName,
 
-    [Display(Name = nameof(Models.VM.Reports.SurveyResponseVM.Provider))]
+    [Display(Name = nameof(Models.Dto.Reports.SurveyReportDto.Provider))]
     Provider,
 
-    [Display(Name = nameof(Models.VM.Reports.SurveyResponseVM.Reviews))]
+    [Display(Name = nameof(Models.Dto.Reports.SurveyReportDto.Reviews))]
     Reviews,
 
-    [Display(Name = nameof(Models.VM.Reports.SurveyResponseVM.Created_at))]
+    [Display(Name = nameof(Models.Dto.Reports.SurveyReportDto.Created_at))]
     Created_at
 }
 
 /// <summary>
-/// Entries point at properties of two report types, InOutBoundReferralsReport and
-/// InOutBoundReportModel. Only the last identifier becomes the label, so the class each one names
-/// does not change the text.
+/// Entries point at properties of the inbound report row, InboundDto. Only the last identifier
+/// becomes the label.
 /// </summary>
 public enum InOutBoundReferralsColumns
 {
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReferralsReport.Assigned_To_Id))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Assigned_To_Id))]
     Assigned_To_Id,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReferralsReport.Assigned_to))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Assigned_to))]
     Assigned_to,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReferralsReport.CustomerId))]
+    [Display(Name = nameof(Models.Dto.InboundDto.CustomerId))]
     CustomerId,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReferralsReport.Date))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Date))]
     Date,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReportModel.Expiration))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Expiration))]
     Expiration,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReferralsReport.Id))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Id))]
     Id,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReportModel.Name))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Name))]
     Name,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReportModel.Note))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Note))]
     Note,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReferralsReport.Referred_by))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Referred_by))]
     Referred_by,
 
-    [Display(Name = nameof(Models.VM.Reports.InOutBoundReferralsReport.Status))]
+    [Display(Name = nameof(Models.Dto.InboundDto.Status))]
     Status,
 }
 
 /// <summary>
-/// Labels follow the ServiceCategoryReport property names through nameof and change with them.
+/// Labels follow the ServiceCategoryDto property names through nameof and change with them.
 /// </summary>
 public enum ServiceCategoryColumns
 {
-    [Display(Name = nameof(Models.VM.Reports.ServiceCategoryReport.Name))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceCategoryDto.Name))]
     Name,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceCategoryReport.Specialties))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceCategoryDto.Specialties))]
     Specialties,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceCategoryReport.Created_at))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceCategoryDto.Created_at))]
     Created_at,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceCategoryReport.Created_by))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceCategoryDto.Created_by))]
     Created_by,
 }
 
 /// <summary>
-/// Labels follow the ServiceLocationReport property names through nameof.
+/// Labels follow the ServiceLocationDto property names through nameof.
 /// </summary>
 public enum ServiceLocationColumns
 {
-    [Display(Name = nameof(Models.VM.Reports.ServiceLocationReport.City))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceLocationDto.City))]
     City,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceLocationReport.State))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceLocationDto.State))]
     State,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceLocationReport.County))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceLocationDto.County))]
     County,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceLocationReport.Location))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceLocationDto.Location))]
     Location,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceLocationReport.Created_at))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceLocationDto.Created_at))]
     Created_at,
 
-    [Display(Name = nameof(Models.VM.Reports.ServiceLocationReport.Created_by))]
+    [Display(Name = nameof(Models.Dto.Reports.ServiceLocationDto.Created_by))]
     Created_by,
 }

@@ -1,4 +1,3 @@
-using Models.DB.Categories;
 using Models.Dto.CategoriesSpecialty;
 using System.ComponentModel.DataAnnotations;
 using Models.Dto.User;

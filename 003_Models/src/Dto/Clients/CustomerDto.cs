@@ -1,6 +1,5 @@
 using Models.DB.Clients;
 using Models.Dto.CustomFields;
-using Models.Dto.ReferralLogic;
 using Models.Dto.User;
 using Models.Utility;
 

@@ -1,5 +1,4 @@
 using Models.DB.Clients;
-using Models.Dto.ReferralLogic;
 using Models.Dto.User;
 
 namespace Models.Dto.Clients

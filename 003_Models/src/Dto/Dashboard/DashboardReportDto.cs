@@ -1,7 +1,6 @@
 using Models.Dto.Clients;
 using Models.DB;
 using Models.DB.Users;
-using Models.Dto.CategoriesRequest;
 using Models.DB.Clients;
 using Models.VM;
 

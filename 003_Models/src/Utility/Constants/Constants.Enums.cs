@@ -166,3 +166,10 @@ public enum Status
     [Display(Name = nameof(NotReferred))]
     NotReferred
 }
+
+/// <summary>
+/// The date range a report filter picks.
+/// </summary>
+public enum DateType
+{
+}

@@ -1,4 +1,3 @@
-using Models.DB.Enums;
 using Models.Utility.Constants;
 using Models.VM.Reports;
 using Microsoft.AspNetCore.Http;

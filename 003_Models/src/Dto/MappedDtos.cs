@@ -1,0 +1,11 @@
+namespace Models.Dto
+{
+    // Shapes the mapper registers that no job reads yet.
+    public class SettingsDto { }
+    public class OrganizationDto { }
+    public class Me { }
+    public class TeamDto { }
+    public class EmergencyContactDto { }
+    public class CategoriesReferralDto { }
+    public class SpecialtyReferralDto { }
+}

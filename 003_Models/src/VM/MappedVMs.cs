@@ -1,0 +1,10 @@
+namespace Models.VM
+{
+    // Shapes the mapper registers that no job reads yet.
+    public class CategoriesVM { }
+    public class LocationVM { }
+    public class SpecialtyVM { }
+    public class CustomerVM { }
+    public class CustomFieldVM { }
+    public class CustomFieldActiveVM { }
+}
