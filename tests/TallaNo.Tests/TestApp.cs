@@ -2,6 +2,7 @@ using Data.Utility.Constants;
 using Database;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.TestHost;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -21,8 +22,15 @@ public class TestApp : WebApplicationFactory<Program>
 {
     private readonly string database = "tallano_test_" + Guid.NewGuid().ToString("N");
 
+    /// <summary>
+    /// The clock the program reads; null keeps the system's.
+    /// </summary>
+    public FakeClock? Clock { get; init; }
+
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
+        if (Clock != null)
+            builder.ConfigureTestServices(services => services.AddSingleton<TimeProvider>(Clock));
         builder.UseSetting("DatabaseProvider", "PostgreSQL");
         builder.UseSetting("ConnectionStrings:PostgreSQL",
             $"Host=127.0.0.1;Port=5432;Database={database};Username=tallano;Password=tallano");
@@ -96,4 +104,11 @@ public class TestApp : WebApplicationFactory<Program>
         }
         base.Dispose(disposing);
     }
+}
+
+public class FakeClock : TimeProvider
+{
+    public DateTimeOffset Now { get; set; }
+
+    public override DateTimeOffset GetUtcNow() => Now;
 }

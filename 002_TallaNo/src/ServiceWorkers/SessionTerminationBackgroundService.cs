@@ -15,14 +15,17 @@ namespace TallaNo.ServiceWorkers
         private readonly ILogger<SessionTerminationBackgroundService> _logger;
         private Timer? _timer;
         private readonly IServiceScopeFactory _serviceScopeFactory;
+        private readonly TimeProvider _timeProvider;
         private bool _isProcessing = false;
 
         public SessionTerminationBackgroundService(
             IServiceScopeFactory serviceScopeFactory,
-            ILogger<SessionTerminationBackgroundService> logger)
+            ILogger<SessionTerminationBackgroundService> logger,
+            TimeProvider timeProvider)
         {
             _serviceScopeFactory = serviceScopeFactory;
             _logger = logger;
+            _timeProvider = timeProvider;
         }
 
         public Task StartAsync(CancellationToken cancellationToken)
@@ -59,7 +62,7 @@ namespace TallaNo.ServiceWorkers
 
             try
             {
-                var now = DateTime.UtcNow;
+                var now = _timeProvider.GetUtcNow().UtcDateTime;
                 
                 // Check if it's time to run (midnight UTC, within the first minute)
                 // This ensures it only runs once per day at midnight UTC
