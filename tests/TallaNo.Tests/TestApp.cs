@@ -112,3 +112,19 @@ public class FakeClock : TimeProvider
 
     public override DateTimeOffset GetUtcNow() => Now;
 }
+
+public static class TestPaths
+{
+    /// <summary>
+    /// The checkout's root, where the stand-ins keep their folders (.run/).
+    /// </summary>
+    public static readonly string Root = FindRoot();
+
+    private static string FindRoot()
+    {
+        var directory = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(directory!.FullName, "TallaNo.sln")))
+            directory = directory.Parent;
+        return directory.FullName;
+    }
+}
