@@ -30,3 +30,13 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/2465) 2>/dev/null; then
     "$run/smtp-cert.pem" "$run/smtp-key.pem" "$run/mail" tallano tallano > "$run/smtp.log" 2>&1 < /dev/null &
   for i in $(seq 1 30); do (exec 3<>/dev/tcp/127.0.0.1/2465) 2>/dev/null && break; sleep 1; done
 fi
+
+# The Cloud Storage stand-in (stubs/GcsStandIn) on 127.0.0.1:4443: objects in .run/gcs/<bucket>/, and a throwaway
+# service-account key written to .run/gcs-key.json at its start. STORAGE_EMULATOR_HOST points the program at it.
+if ! (exec 3<>/dev/tcp/127.0.0.1/4443) 2>/dev/null; then
+  dotnet build -v q "$root/stubs/GcsStandIn/GcsStandIn.csproj" >/dev/null
+  rm -f "$run/gcs-key.json"
+  setsid nohup dotnet "$root/stubs/GcsStandIn/bin/Debug/net10.0/GcsStandIn.dll" 4443 "$run/gcs" "$run/gcs-key.json" \
+    > "$run/gcs.log" 2>&1 < /dev/null &
+  for i in $(seq 1 30); do [ -f "$run/gcs-key.json" ] && (exec 3<>/dev/tcp/127.0.0.1/4443) 2>/dev/null && break; sleep 1; done
+fi

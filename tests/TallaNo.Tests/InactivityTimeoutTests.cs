@@ -28,6 +28,7 @@ public class InactivityTimeoutTests : IClassFixture<TestApp>
         await app.Db(db => db.Users.Where(u => u.Id == user.Id)
             .ExecuteUpdateAsync(s => s.SetProperty(u => u.LastAccessAt, DateTime.UtcNow)));
         Assert.Equal(HttpStatusCode.Unauthorized, (await CallApi(client)).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await client.GetAsync("api/profile")).StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, (await CallApi(app.Client(app.Token(user)))).StatusCode);
     }
 

@@ -1,12 +1,14 @@
 using Data.Utility.Constants;
 using Database;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
+using Models.DB.CategoriesSpecialty;
 using Models.DB.Users;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net.Http.Headers;
@@ -26,6 +28,13 @@ public class TestApp : WebApplicationFactory<Program>
     /// The clock the program reads; null keeps the system's.
     /// </summary>
     public FakeClock? Clock { get; init; }
+
+    static TestApp()
+    {
+        // The Cloud Storage stand-in that scripts/services.sh starts.
+        if (Environment.GetEnvironmentVariable("STORAGE_EMULATOR_HOST") == null)
+            Environment.SetEnvironmentVariable("STORAGE_EMULATOR_HOST", "http://127.0.0.1:4443");
+    }
 
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
@@ -63,6 +72,44 @@ public class TestApp : WebApplicationFactory<Program>
         setup?.Invoke(user);
         await Db(async db => { db.Users.Add(user); await db.SaveChangesAsync(); });
         return user;
+    }
+
+    /// <summary>
+    /// Gives the user one of the seeded roles (Admin, Entity, Staff).
+    /// </summary>
+    public Task AddRole(User user, string role) => Db(async db =>
+    {
+        var roleId = await db.Roles.Where(r => r.Name == role).Select(r => r.Id).SingleAsync();
+        db.UserRoles.Add(new IdentityUserRole<string> { UserId = user.Id, RoleId = roleId });
+        await db.SaveChangesAsync();
+    });
+
+    public async Task<Tenant> AddTenant(string name = "Acme Care")
+    {
+        var tenant = new Tenant { Name = name, Phone = "5550100", Address = "1 Main St", CountryCode = "+1" };
+        await Db(async db => { db.Tenants.Add(tenant); await db.SaveChangesAsync(); });
+        return tenant;
+    }
+
+    public async Task<Category> AddCategory(User admin, string name = "Therapy")
+    {
+        var category = new Category { Name = name, Color = "#6f6af6", TenantId = admin.TenantId!.Value, CreatedById = admin.Id };
+        await Db(async db => { db.Categories.Add(category); await db.SaveChangesAsync(); });
+        return category;
+    }
+
+    /// <summary>
+    /// Links an entity (or, with entityType 2, a service provider) to its admin.
+    /// </summary>
+    public async Task<UserEntity> AddUserEntity(User admin, User entity, Category category, int entityType = 1)
+    {
+        var userEntity = new UserEntity
+        {
+            UserId = admin.Id, EntityId = entity.Id, CategoryId = category.Id, CreatedById = admin.Id,
+            Phone = "5550123", CountryCode = "+1", EntityType = entityType
+        };
+        await Db(async db => { db.UserEntities.Add(userEntity); await db.SaveChangesAsync(); });
+        return userEntity;
     }
 
     public string Token(User user, string role = "Admin", DateTime? issuedAt = null)

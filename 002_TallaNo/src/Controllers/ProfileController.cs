@@ -152,11 +152,11 @@ public class ProfileController : BaseController
         {
             // Agents or normal employees: consider both user and admin/entity settings
             var mfaSettingsSource = isParent ? user : adminOrEntityRole;
-            var timeoutType = mfaSettingsSource?.MfaTimeoutType ?? TimeoutTypeEnum.atLogin;
+            var timeoutType = mfaSettingsSource?.MfaTimeoutType ?? TimeoutTypeEnum.Ask;
 
             if (user.Is2FaEnabled || isParent)
             {
-                if (timeoutType == TimeoutTypeEnum.atLogin)
+                if (timeoutType == TimeoutTypeEnum.Ask)
                 {
                     // MFA should always be checked at login
                     if (user.LastMfaVerifiedAt.HasValue)
@@ -169,7 +169,7 @@ public class ProfileController : BaseController
                         isMfaDue = true;
                     }
                 }
-                else if (timeoutType == TimeoutTypeEnum.notSet)
+                else if (timeoutType == TimeoutTypeEnum.Custom)
                 {
                     isMfaDue = true;
                 }

@@ -8,6 +8,5 @@ namespace Data.Services.Contract
         /// Returns the stored path of the uploaded file.
         /// </summary>
         Task<string> Upload(IFormFile file, string serverPath);
-        void Delete(string filePath);
     }
 }

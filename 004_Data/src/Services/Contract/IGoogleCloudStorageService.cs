@@ -17,12 +17,6 @@ namespace Data.Services.Contract
         /// The signed URL expires after thirty minutes unless another timeout is given.
         /// </summary>
         Task<string> GetSignedUrlAsync(string fileNameToRead, bool isPrivate = true, int timeOutInMinutes = 30);
-        Task<ExpandoObject> UploadBase64FileAsync(string base64String, string fileNameToSave);
-        Task<ExpandoObject> DuplicateFileAsync(string sourceFileName, string destinationFileName);
-        /// <summary>
-        /// A null contentType leaves the content type to the implementation.
-        /// </summary>
-        Task<ExpandoObject> UploadFileAsync(IFormFile fileToUpload, string fileNameToSave, string contentType = null);
         Task<ExpandoObject> UploadPublicFileAsync(IFormFile fileToUpload, string fileNameToSave, string contentType = null);
         Task<ExpandoObject> RenameObject(string filePath, string currentFileName, string newFileName, bool isPublic = false);
         Task<ExpandoObject> CreateObject(string filePath, IFormFile fileToUpload, string fileNameToSave, bool isPublic = false);

@@ -9,7 +9,6 @@ namespace Data.Services.Contract
         /// Returns the tenant id.
         /// </summary>
         Task<Guid> Update(Tenant model);
-        Task<Guid> Add(Tenant model);
         Task<Tenant?> Get(Guid id);
     }
 }

@@ -249,13 +249,13 @@ namespace Data.Services.Implementation
 
                 if (request.TimeoutType == 0)
                 {
-                    user.MfaTimeoutType = TimeoutTypeEnum.AlwaysRequire;
+                    user.MfaTimeoutType = TimeoutTypeEnum.Ask;
                     user.MfaTimeoutHour = "24";
                     user.MfaTimeoutMinutes = "0";
                 }
                 else
                 {
-                    user.MfaTimeoutType = TimeoutTypeEnum.SetTimeout;
+                    user.MfaTimeoutType = TimeoutTypeEnum.Custom;
                     user.MfaTimeoutHour = "0";
                     user.MfaTimeoutMinutes = "0";
                 }
@@ -288,7 +288,7 @@ namespace Data.Services.Implementation
                 }
 
                 user.LogoutTimeoutType = request.LogoutTimeoutType == 0 ?
-                    LogoutTimeoutTypeEnum.AlwaysStayLoggedIn : LogoutTimeoutTypeEnum.SetTimeout;
+                    LogoutTimeoutTypeEnum.Default : LogoutTimeoutTypeEnum.Custom;
 
                 user.LogoutTimeoutHour = null;
                 user.LogoutTimeoutMinute = null;

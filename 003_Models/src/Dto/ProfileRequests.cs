@@ -1,0 +1,33 @@
+namespace Models.Dto
+{
+    public class ToggleMfaRequest
+    {
+        public string? userId { get; set; }
+        public bool IsMfa { get; set; }
+    }
+
+    public class EnableDisableMfaRequest
+    {
+        public string? userId { get; set; }
+    }
+
+    public class Update2FaEnabledRequest
+    {
+        public List<string> UserIdList { get; set; } = new();
+        public bool Is2FaEnabled { get; set; }
+    }
+
+    public class ConfigureMfaSessionRequest
+    {
+        public string? userId { get; set; }
+        public int TimeoutType { get; set; }
+    }
+
+    public class ConfigureLogoutSessionRequest
+    {
+        public string? userId { get; set; }
+        public int LogoutTimeoutType { get; set; }
+        public int? Hour { get; set; }
+        public int? Minute { get; set; }
+    }
+}
