@@ -9,6 +9,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.IdentityModel.Tokens;
 using Models.DB.CategoriesSpecialty;
+using Models.DB.Clients;
 using Models.DB.Users;
 using System.IdentityModel.Tokens.Jwt;
 using System.Net.Http.Headers;
@@ -91,6 +92,17 @@ public class TestApp : WebApplicationFactory<Program>
         return tenant;
     }
 
+    public async Task<Customer> AddCustomer(User owner, string firstName = "Casey")
+    {
+        var customer = new Customer
+        {
+            FirstName = firstName, LastName = "Client", Phone = "5550150", CountryCode = "+1", Email = $"{firstName.ToLower()}@client.example",
+            AddressLine1 = "9 Elm St", UserId = owner.Id, CreatedById = owner.Id
+        };
+        await Db(async db => { db.Customers.Add(customer); await db.SaveChangesAsync(); });
+        return customer;
+    }
+
     public async Task<Category> AddCategory(User admin, string name = "Therapy")
     {
         var category = new Category { Name = name, Color = "#6f6af6", TenantId = admin.TenantId!.Value, CreatedById = admin.Id };
@@ -112,7 +124,7 @@ public class TestApp : WebApplicationFactory<Program>
         return userEntity;
     }
 
-    public string Token(User user, string role = "Admin", DateTime? issuedAt = null)
+    public string Token(User user, string role = "Admin", DateTime? issuedAt = null, string timezone = "UTC", string parentRole = "")
     {
         var claims = new List<Claim>
         {
@@ -122,7 +134,8 @@ public class TestApp : WebApplicationFactory<Program>
             new(CustomClaimTypes.UserParentId, user.ParentId ?? ""),
             new(CustomClaimTypes.OwnerId, user.AdminId ?? user.Id),
             new(CustomClaimTypes.TenantId, user.TenantId?.ToString() ?? ""),
-            new(CustomClaimTypes.Timezone, "UTC"),
+            new(CustomClaimTypes.Timezone, timezone),
+            new(CustomClaimTypes.ParentRoleName, parentRole),
             new(CustomClaimTypes.DateFormat, "MM/dd/yyyy"),
             new(CustomClaimTypes.TimeFormat, "hh:mm tt"),
             new(CustomClaimTypes.AlwaysUniqueId, Guid.NewGuid().ToString())

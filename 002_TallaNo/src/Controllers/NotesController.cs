@@ -50,7 +50,7 @@ namespace TallaNo.Controllers
 
             // Maps the subscriber id to its entity user id, scoped to the current admin. An id
             // outside this admin's scope returns 400 before anything is written.
-            var entityUserId = entityService.GetUserEntityId(subscriberId: vm.EntityId, adminId: AdminId);
+            var entityUserId = entityService.GetUserEntityId(entityId: vm.EntityId, userId: AdminId);
             if (!entityUserId.HasValue)
                 return BadRequest(new ResponseModel { StatusCode = 400, Title = Constants.ExceptionErrors.UserNotFound, Errors = Constants.ExceptionErrors.UserNotFound });
 

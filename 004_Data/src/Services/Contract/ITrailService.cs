@@ -1,7 +1,5 @@
-using Models;
 using System;
 using System.Threading.Tasks;
-using Data.Utility.Constants;
 using Models.DB.Customers;
 
 namespace Data.Services.Contract
@@ -12,7 +10,6 @@ namespace Data.Services.Contract
     public interface ITrailService
     {
         Task<bool> Add(Trail trail);
-        Task<SearchPage<int>> Get(Guid customerId, TrailTypes[] trailStatus, bool isAdmin, SearchPage<int> search, string userId, string timezone);
         /// <summary>
         /// Checks whether the user may see the customer's trail.
         /// </summary>

@@ -1,6 +1,7 @@
 using AutoMapper;
 using Data.Services.BaseServices;
 using Data.Services.Contract;
+using Data.Utility.Constants;
 using Data.Utility.Helpers;
 using Microsoft.EntityFrameworkCore;
 using Models;
@@ -46,7 +47,7 @@ namespace Data.Services.Implementation
             var dateFormat = _jwtService.ExtractDateFormat();
             var timeFormat = _jwtService.ExtractTimeFormat();
             var query = UnitOfWork.Notes.GetQueryable(p => p.CustomerId.Equals(customerId) && p.NoteType.Equals(noteType));
-            if (!isAdmin && noteType == (int)Constants.NoteType.Notes)
+            if (!isAdmin && noteType == (int)NoteType.Private)
             {
                 query = query.Where(x => x.UserId.Equals(userId));
             }
@@ -56,7 +57,8 @@ namespace Data.Services.Implementation
             }
             var records = await query
                 .Include(x => x.CreatedBy)
-                .OrderByDescending(x => x.CreatedBy)
+                .Include(x => x.User)
+                .OrderByDescending(x => x.Created_at)
                 .Skip((search.CurrentPage - 1) * (int)search.PageSize)
                 .Take((int)search.PageSize)
                 .ToListAsync();
@@ -86,7 +88,7 @@ namespace Data.Services.Implementation
             var timeFormat = _jwtService.ExtractTimeFormat();
 
             IQueryable<Notes> query;
-            if (noteType == (int)Constants.NoteType.Enitity)
+            if (noteType == (int)NoteType.Public)
             {
                 var entity = await UnitOfWork.UserEntity.Get(x => x.EntityId.Equals(entityId));
                 if (entity is null)
@@ -110,7 +112,8 @@ namespace Data.Services.Implementation
 
             var records = await query
                 .Include(x => x.CreatedBy)
-                .OrderByDescending(x => x.CreatedBy)
+                .Include(x => x.User)
+                .OrderByDescending(x => x.Created_at)
                 .Skip((search.CurrentPage - 1) * (int)search.PageSize)
                 .Take((int)search.PageSize)
                 .ToListAsync();

@@ -4,7 +4,7 @@ namespace Data.Utility.Helpers
 {
     public static class TimeZoneConverter
     {
-        public static DateTime ConvertToTimezone(DateTime date, string targetTimezone)
+        public static DateTime ConvertToTimezone(this DateTime date, string targetTimezone)
         {
             try
             {
