@@ -25,6 +25,7 @@ namespace Models.DB.Users
         
         public string? ProfileImage { get; set; }
         public string? ProfileImagePath { get; set; }
+        public bool ProfileCompleted { get; set; }
 
 
 

@@ -29,7 +29,9 @@ public class NotificationService : BaseService, INotificationService
             .GetQueryable(x =>
                 (x.NotifyBy != null && x.NotifyById.Equals(userId) && x.NotifyTo == null) ||
                 (x.NotifyTo != null && x.NotifyToId.Equals(userId)))
-            .OrderByDescending(x => x.CreatedOn);
+            .Include(x => x.NotifyBy)
+            .Include(x => x.NotifyTo)
+            .OrderByDescending(x => x.Created_at);
 
         var unReadCount = await UnitOfWork.Notification
             .GetQueryable(x => !x.IsSeen && (
@@ -92,9 +94,8 @@ public class NotificationService : BaseService, INotificationService
             dto.Message = message;
             dto.UnReadCount = unReadCount;
 
-            var specificUTC = item.CreatedOn;
-            var newTimestamp = specificUTC.ConvertToTimezone(timezone);
-            var convertToGeoLocation = GeoLocationHelper.ConvertPkTimeToClientTime(newTimestamp, "Asia/Karachi", country ?? "US");
+            var specificUTC = item.Created_at;
+            var convertToGeoLocation = GeoLocationHelper.ConvertPkTimeToClientTime(specificUTC, "UTC", country ?? "US");
             dto.PublishedOn = convertToGeoLocation.FormatTimeStampToAgo();
 
 
