@@ -84,7 +84,7 @@ namespace TallaNo
 
                 cfg.CreateMap<InOutBound, InOutBoundDto>()
                    .ForMember(dest => dest.CustomerId, opt => opt.MapFrom(src => src.CustomerId))
-                   .ForMember(dest => dest.AssignToName, opt => opt.MapFrom(src => $"{src.AssignTo.User.FirstName} {src.AssignTo.User.LastName}"));
+                   .ForMember(dest => dest.AssignToName, opt => opt.MapFrom(src => $"{src.AssignTo.Entity.FirstName} {src.AssignTo.Entity.LastName}"));
 
                 AddMap<Notification, NotificationDto>(cfg);
 
@@ -171,7 +171,7 @@ namespace TallaNo
 
                 AddMap<UserEntity, ReferralEntityDetails>(cfg);
 
-                AddMap<Materials, MaterialDto>(cfg);
+                AddMap<Materials, MaterialDto>(cfg, map => map.ForMember(dest => dest.CreateBy, opt => opt.MapFrom(src => src.CreatedBy)));
 
                 AddMap<Category, CategoriesReferralDto>(cfg);
 

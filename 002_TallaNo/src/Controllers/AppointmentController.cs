@@ -1,11 +1,10 @@
 using Data.Services.Contract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
+using Models;
 using Models.DB.Customers;
 using Models.Dto;
-using Models.Dto.Referrals;
 using Models.VM;
-using Models.VM.Referrals;
 
 namespace TallaNo.Controllers
 {
@@ -55,7 +54,7 @@ namespace TallaNo.Controllers
                     Notes = vm.Notes,
                     Comments = comments,
                     ReferToId = UserIdOrParentId,
-                    Type = (int)TallaNo.Activity.AppointmentScheduled,
+                    Type = (int)Data.Utility.Constants.TrailTypes.Appointment,
                     Date = vm.AppointmentDateTime,
                     ReferById = inOutBoundDto.ReferById,
                     Status = 14
