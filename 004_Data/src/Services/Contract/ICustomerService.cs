@@ -1,3 +1,5 @@
+using Models.Dto.Clients;
+
 namespace Data.Services.Contract
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace Data.Services.Contract
     public interface ICustomerService
     {
         int Count(string userId);
+
+        /// <summary>
+        /// The figures of the account's customers created in the range, and of their surveys.
+        /// </summary>
+        Task<CustomerKPIsDto> GetCustomerKPIs(string userId, DateTime? from, DateTime? to);
     }
 }

@@ -18,7 +18,7 @@ namespace Data.Services.Contract
         /// </summary>
         Task<string> GetSignedUrlAsync(string fileNameToRead, bool isPrivate = true, int timeOutInMinutes = 30);
         Task<ExpandoObject> UploadPublicFileAsync(IFormFile fileToUpload, string fileNameToSave, string contentType = null);
-        Task<ExpandoObject> RenameObject(string filePath, string currentFileName, string newFileName, bool isPublic = false);
+        Task<dynamic> RenameObject(string filePath, string currentFileName, string newFileName, bool isPublic = false);
         Task<ExpandoObject> CreateObject(string filePath, IFormFile fileToUpload, string fileNameToSave, bool isPublic = false);
     }
 }

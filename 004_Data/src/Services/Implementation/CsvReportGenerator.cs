@@ -41,7 +41,7 @@ public class CsvReportGenerator : ICsvReportGenerator
             // Sections always come out in this fixed order, whatever the order of reportTypes.
             // Duplicate entries in reportTypes have no effect, and an empty list uploads an empty
             // file.
-            if (reportTypes.Contains(ReportTypes.CustomerProfile))
+            if (reportTypes.Contains(ReportTypes.CustomerProfiles))
             {
                 // Header for Section 1: Customer Profiles
                 csv.WriteField("Customer Profiles");
@@ -90,7 +90,7 @@ public class CsvReportGenerator : ICsvReportGenerator
                 csv.NextRecord();
             }
 
-            if (reportTypes.Contains(ReportTypes.InboundReferral))
+            if (reportTypes.Contains(ReportTypes.InboundReferrals))
             {
                 // Header for Section 2: Inbound Referrals
                 csv.WriteField("Inbound Referrals");
@@ -118,7 +118,7 @@ public class CsvReportGenerator : ICsvReportGenerator
                 csv.NextRecord();
             }
 
-            if (reportTypes.Contains(ReportTypes.OutboundReferral))
+            if (reportTypes.Contains(ReportTypes.OutboundReferrals))
             {
                 // Header for Section 3: Outbound Referrals
                 csv.WriteField("Outbound Referrals");
@@ -148,7 +148,7 @@ public class CsvReportGenerator : ICsvReportGenerator
                 csv.NextRecord();
             }
 
-            if (reportTypes.Contains(ReportTypes.ServiceCategory))
+            if (reportTypes.Contains(ReportTypes.MyNetworkServiceCategories))
             {
                 // Header for Section 4: My Network - Service Categories
                 csv.WriteField("My Network - Service Categories");
@@ -168,7 +168,7 @@ public class CsvReportGenerator : ICsvReportGenerator
                 csv.NextRecord();
             }
 
-            if (reportTypes.Contains(ReportTypes.ServiceLocation))
+            if (reportTypes.Contains(ReportTypes.MyNetworkServiceLocations))
             {
                 // Header for Section 5: My Network - Service Locations
                 csv.WriteField("My Network - Service Locations");
@@ -191,7 +191,7 @@ public class CsvReportGenerator : ICsvReportGenerator
                 csv.NextRecord();
             }
 
-            if (reportTypes.Contains(ReportTypes.Network))
+            if (reportTypes.Contains(ReportTypes.NetworkManagementNetwork))
             {
                 // Header for Section 6: Network Management - Network
                 csv.WriteField("Network Management - Network");
@@ -219,7 +219,7 @@ public class CsvReportGenerator : ICsvReportGenerator
                 csv.NextRecord();
             }
 
-            if (reportTypes.Contains(ReportTypes.EntityProfile))
+            if (reportTypes.Contains(ReportTypes.Entities))
             {
                 // Header for Section 7: Entity Profile
                 csv.WriteField("Entities");

@@ -1,4 +1,5 @@
 using Data.Services.Contract;
+using Google;
 using Google.Apis.Auth.OAuth2;
 using Google.Cloud.Storage.V1;
 using Microsoft.AspNetCore.Http;
@@ -52,12 +53,19 @@ namespace Data.Services.Implementation
             return Result(("Status", 200), ("Url", url));
         }
 
-        public async Task<ExpandoObject> RenameObject(string filePath, string currentFileName, string newFileName, bool isPublic = false)
+        public async Task<dynamic> RenameObject(string filePath, string currentFileName, string newFileName, bool isPublic = false)
         {
             var bucket = Bucket(isPublic);
             var source = Combine(filePath, currentFileName);
             var destination = Combine(filePath, newFileName);
-            await client.CopyObjectAsync(bucket, source, bucket, destination);
+            try
+            {
+                await client.CopyObjectAsync(bucket, source, bucket, destination);
+            }
+            catch (GoogleApiException e) when (e.HttpStatusCode == System.Net.HttpStatusCode.NotFound)
+            {
+                return Result(("StatusCode", 404));
+            }
             await client.DeleteObjectAsync(bucket, source);
             return Result(("StatusCode", 200), ("Url", PublicUrl(bucket, destination)));
         }

@@ -1,24 +1,14 @@
 using AutoMapper;
 using Data.Services.Contract;
-using Data.Services.Contract.Email;
 using Data.Utility;
 using Data.Utility.Helpers;
 using Database;
-using Helpers.Constants;
-using Helpers.Helpers;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.IdentityModel.Tokens;
 using Models;
-using Models.Api_Request;
-using Models.Api_Response;
-using Models.Common;
 using Models.DB;
 using Models.Dto.Dashboard;
-using Models.Email;
-using Models.Email.Data_Seeds_Email_Models;
-using Models.Enums;
-using Models.Settings.TenantSettings;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -237,7 +227,7 @@ namespace Data.Services.Implementation
                 string dateFormat = jwtService.ExtractDateFormat();
                 string timeFormat = jwtService.ExtractTimeFormat();
 
-                Report? report = await context.Reports.Where(x => x.UserId == userId.ToString()).FirstOrDefaultAsync(r => r.Id == updateReportDto.Id);
+                Report? report = await context.Reports.Include(x => x.User).Where(x => x.UserId == userId.ToString()).FirstOrDefaultAsync(r => r.Id == updateReportDto.Id);
                 if (report == null)
                 {
                     return new ResponseModel
@@ -260,7 +250,7 @@ namespace Data.Services.Implementation
                 }
 
 
-                var res0 = await objectStorageService.RenameObject("", report.Title + ".pdf", updateReportDto.Title + ".pdf", true);
+                var res0 = await objectStorageService.RenameObject("", report.Title + ".pdf", updateReportDto.Title + ".pdf");
                 var res = await objectStorageService.RenameObject("", report.Title + ".csv", updateReportDto.Title + ".csv", true);
 
                 if (res0?.StatusCode != 200 || res?.StatusCode != 200)

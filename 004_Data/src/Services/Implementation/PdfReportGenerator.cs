@@ -154,7 +154,7 @@ namespace Data.Services.Implementation
                             document.Add(table3);
                         }
                         //My Netwrok - Service Categories
-                        if (reportTypes.Contains(ReportTypes.ReferralsByServiceCategory))
+                        if (reportTypes.Contains(ReportTypes.MyNetworkServiceCategories))
                         {
                             document.Add(new Paragraph("My Network - Service Categories")
                          .SetFontSize(16)
@@ -191,7 +191,7 @@ namespace Data.Services.Implementation
                         }
 
                         //Network Management - Network
-                        if (reportTypes.Contains(ReportTypes.NetworkManagement))
+                        if (reportTypes.Contains(ReportTypes.NetworkManagementNetwork))
                         {
                             document.Add(new Paragraph("Network Management - Network")
                          .SetFontSize(16)
