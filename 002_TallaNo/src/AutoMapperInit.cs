@@ -236,8 +236,8 @@ namespace TallaNo
                    .ForMember(dest => dest.ServiceIndustry, opt => opt.MapFrom(src => src.ServiceIndustry != null ? src.ServiceIndustry.Name : string.Empty))
                    .ForMember(dest => dest.ServiceSpecialty, opt => opt.MapFrom(src => src.ServiceSpecialty != null ? string.Join(", ", src.ServiceSpecialty.Select(s => s.Specialty.Name)) : null))
                    .ForMember(dest => dest.InquiryDetails, opt => opt.MapFrom(src => src.InquiryDetails))
-                   .ForMember(dest => dest.CreatedBy, opt => opt.MapFrom(src => src.CreatedBy))
-                   .ForMember(dest => dest.CreatedAt, opt => opt.MapFrom(src => src.Created_at))
+                   .ForMember(dest => dest.Created_By, opt => opt.MapFrom(src => src.CreatedBy != null ? $"{src.CreatedBy.FirstName} {src.CreatedBy.LastName}" : null))
+                   .ForMember(dest => dest.Created_At, opt => opt.MapFrom(src => src.Created_at))
                    .ForMember(dest => dest.ReferralSource, opt => opt.MapFrom(src => src.ReferralSource.Value)); ;
 
 

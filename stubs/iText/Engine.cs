@@ -82,8 +82,12 @@ namespace iText.Layout.Engine
                 case Paragraph paragraph:
                     var height = Height(paragraph, Width, null);
                     Reserve(height);
-                    using (var gfx = XGraphics.FromPdfPage(page!, XGraphicsPdfPageOptions.Append))
+                    // Blank text draws nothing, and an empty content stream is refused by readers.
+                    if (!string.IsNullOrWhiteSpace(paragraph.Text))
+                    {
+                        using var gfx = XGraphics.FromPdfPage(page!, XGraphicsPdfPageOptions.Append);
                         Draw(gfx, paragraph, left, y, Width, null, null);
+                    }
                     y += height;
                     break;
                 case Table table:
@@ -119,7 +123,6 @@ namespace iText.Layout.Engine
 
         private void DrawRows(List<Cell[]> rows, double[] widths)
         {
-            // A drawing that stays empty would leave an empty content stream, which readers refuse.
             if (rows.Count == 0)
                 return;
             using var gfx = XGraphics.FromPdfPage(page!, XGraphicsPdfPageOptions.Append);

@@ -1,15 +1,9 @@
-using TallaNo.Data;
-using TallaNo.Data.Dto.Conditions;
-using TallaNo.Data.Services.Contract;
-using TallaNo.Data.Services.Contract.Reports;
-using TallaNo.Data.Utility;
+using Data.Services.Contract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Extensions;
 using Models;
 using Models.Dto.Dashboard;
-using Models.iDtos;
-using Models.iDtos.Request;
 using Models.VM;
 
 namespace TallaNo.Controllers
@@ -47,8 +41,8 @@ namespace TallaNo.Controllers
         public async Task<object> GetAllReports(int pageNo = 1, int pageSize = 10, int filterBy = 0, string searchTerm = "")
         {
             // The listing is narrowed to this report type by its display name, so the name on
-            // ReportTypes.Customer_Profile must match what the service stores.
-            var serviceResp = await _customerProfileService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.Customer_Profile.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            // ReportTypes.CustomerProfiles must match what the service stores.
+            var serviceResp = await _customerProfileService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.CustomerProfiles.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
         [HttpPut("UpdateReportName")]

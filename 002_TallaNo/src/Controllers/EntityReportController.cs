@@ -1,7 +1,4 @@
-using TallaNo.Data;
-using TallaNo.Data.Services;
-using TallaNo.Data.Services.Contract;
-using TallaNo.Data.Utility;
+using Data.Services.Contract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Extensions;

@@ -1,8 +1,6 @@
 using Data.Utility;
-using TallaNo.Data;
-using TallaNo.Data.Services.Contract;
-using TallaNo.Data.Services.Contract.Reports;
-using TallaNo.Data.Utility;
+using Data.Services.Contract;
+using Data.Services.Contract.Reports;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Extensions;

@@ -1,8 +1,5 @@
 using Data.Utility.Constants;
-using TallaNo.Data;
-using TallaNo.Data.Services.Contract;
-using TallaNo.Data.Services.Contract.Reports;
-using TallaNo.Data.Utility;
+using Data.Services.Contract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Extensions;

@@ -1,8 +1,4 @@
-using TallaNo.Data;
-using TallaNo.Data.Services;
-using TallaNo.Data.Services.Contract;
-using TallaNo.Data.Services.Contract.Reports;
-using TallaNo.Data.Utility;
+using Data.Services.Contract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Extensions;
@@ -48,7 +44,7 @@ namespace TallaNo.Controllers
         {
             // This controller uses the Report_Types enum, not ReportTypes; the display name must
             // match the type saved with the report.
-            var serviceResp = await _serviceCategoryService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, Report_Types.Service_Categories.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _serviceCategoryService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, Report_Types.ServiceCategories.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 

@@ -1,8 +1,4 @@
-using TallaNo.Data;
-using TallaNo.Data.Services;
-using TallaNo.Data.Services.Contract;
-using TallaNo.Data.Services.Contract.Reports;
-using TallaNo.Data.Utility;
+using Data.Services.Contract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Extensions;
@@ -52,7 +48,7 @@ namespace TallaNo.Controllers
         {
             // Listing uses the Report_Types enum's display name to select service-location
             // reports.
-            var serviceResp = await _serviceLocationService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, Report_Types.Service_Locations.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _serviceLocationService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, Report_Types.ServiceLocations.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 

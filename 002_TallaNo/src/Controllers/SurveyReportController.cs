@@ -1,16 +1,9 @@
-using TallaNo.Data;
-using TallaNo.Data.Dto.Conditions;
-using TallaNo.Data.Services.Contract;
-using TallaNo.Data.Services.Contract.Reports;
-using TallaNo.Data.Utility;
+using Data.Services.Contract;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.OpenApi.Extensions;
 using Models;
 using Models.Dto.Dashboard;
-using Models.Helper;
-using Models.iDtos;
-using Models.iDtos.Request;
 using Models.VM;
 
 namespace TallaNo.Controllers
@@ -50,7 +43,7 @@ namespace TallaNo.Controllers
         {
             // Listing is filtered by the Survey_Report display name, which must match the stored
             // report type.
-            var serviceResp = await _surveyReportService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.Survey_Report.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _surveyReportService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.Survey.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
         [HttpPut("UpdateReportName")]

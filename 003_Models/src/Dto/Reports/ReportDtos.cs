@@ -38,8 +38,8 @@ namespace Models.Dto.Reports
         public string? ServiceIndustry { get; set; }
         public string? ServiceSpecialty { get; set; }
         public string? InquiryDetails { get; set; }
-        public string? CreatedBy { get; set; }
-        public string? CreatedAt { get; set; }
+        public string? Created_By { get; set; }
+        public string? Created_At { get; set; }
         public string? ReferralSource { get; set; }
     }
 
@@ -74,8 +74,8 @@ namespace Models.Dto.Reports
     public class ServiceLocationDto
     {
         public string? City { get; set; }
-        public string? County { get; set; }
         public string? State { get; set; }
+        public string? County { get; set; }
         public string? Location { get; set; }
         public string? Created_at { get; set; }
         public string? Created_by { get; set; }

@@ -10,7 +10,7 @@ namespace Models.Utility.Constants
         /// Each value falls back to its member name when it has no Display name. A value with no
         /// named member, such as 99, yields "99".
         /// </summary>
-        public static List<string> ToDisplayNameList<TEnum>(IEnumerable<TEnum> enumValues) where TEnum : Enum
+        public static List<string> ToDisplayNameList<TEnum>(this IEnumerable<TEnum> enumValues) where TEnum : Enum
         {
             return enumValues
                 .Select(value =>

@@ -346,9 +346,8 @@ public class CsvReportGenerator : ICsvReportGenerator
             csvBuilder.AppendLine(string.Join(",", row));
         }
 
-        // The CSV is written to filePath on local disk and then read back as bytes. The same
-        // filePath is also passed as the storage object path, so it must work both as a writable
-        // local path and as a storage key.
+        // The CSV is written to filePath on local disk and then read back as bytes; it is stored
+        // under fileName alone, as the PDF exports are.
         File.WriteAllText(filePath, csvBuilder.ToString(), Encoding.UTF8);
 
         // Open the file as a FileStream
@@ -370,7 +369,7 @@ public class CsvReportGenerator : ICsvReportGenerator
             };
             // The MemoryStream must stay open until the upload completes, which is why the await
             // sits inside the using block.
-            IDictionary<string, object> data1 = await _objectStorageService.CreateObject(filePath, formFile1, fileName,true);
+            IDictionary<string, object> data1 = await _objectStorageService.CreateObject(string.Empty, formFile1, fileName,true);
 
             // Only the "Url" entry of the storage result is used. If it is missing or not a
             // string, an empty string is returned.

@@ -1,9 +1,7 @@
 using AutoMapper;
 using Data.Services.BaseServices;
 using Data.Services.Contract;
-using Data.Services.Contract.Clients;
 using Data.Services.Contract.Reports;
-using Data.Services.HtmlTemplates;
 using Database;
 using Google.Apis.Storage.v1.Data;
 using iText.Kernel.Pdf;
@@ -24,9 +22,7 @@ using System.IO.Compression;
 using System.Web;
 using System.Net.Http.Json;
 using Google.Cloud.Storage.V1;
-using Models.DB.Customer;
 using System.Net.Mail;
-using Hangfire;
 using System.Security.Cryptography;
 using Models.DB.Clients;
 using Models.Utility.Constants;
@@ -71,7 +67,7 @@ namespace Data.Services.Implementation
             var dateFormat = _jwtService.ExtractDateFormat();
             var timeFormat = _jwtService.ExtractTimeFormat();
             GeneratedFile generatedFile = new GeneratedFile();
-            var fileName = "CustomerProfiles_Report_" + request.From.ToString(dateFormat) + "_" + request.To.ToString(dateFormat);
+            var fileName = "CustomerProfiles_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
             int formatsDone = 0;
             string filePath = string.Empty;
             string localPath = string.Empty;
@@ -79,17 +75,17 @@ namespace Data.Services.Implementation
             var query = dbContext.Customers.Include(x => x.CreatedBy).Include(x => x.ServiceSpecialty).ThenInclude(x => x.Specialty).Include(x => x.ServiceIndustry).ThenInclude(x => x.Specialties).AsQueryable();
             switch (request.DateField)
             {
-                case DateField.Contacted: query = query.Where(x => x.Created_at >= request.From && x.Created_at <= request.To); break;
-                case DateField.Inquiry: query = query.Where(x => x.InquiryDate >= request.From && x.InquiryDate <= request.To); break;
+                case DateField.CreatedDate: query = query.Where(x => x.Created_at >= request.From && x.Created_at <= request.To); break;
+                case DateField.DateOfInquiry: query = query.Where(x => x.InquiryDate >= request.From && x.InquiryDate <= request.To); break;
                 // All() is true for an empty collection. A customer with a non-null but empty
                 // InOutBounds list therefore passes this date filter.
-                case DateField.InOutBound: query = query.Where(x => x.InOutBounds != null && x.InOutBounds.All(x => x.ReferById == UserIdOrParentId && x.Created_at >= request.From && x.Created_at <= request.To)); break;
+                case DateField.ReferralDate: query = query.Where(x => x.InOutBounds != null && x.InOutBounds.All(x => x.ReferById == UserIdOrParentId && x.Created_at >= request.From && x.Created_at <= request.To)); break;
                 default: break;
             }
             // Active means the customer has at least one in/out-bound entry. In_Active means it
             // has none or the list is null. Any other status applies no activity filter.
-            if (request.Status == Status.Active) query = query.Where(x => x.InOutBounds != null && x.InOutBounds.Count > 0);
-            if (request.Status == Status.In_Active) query = query.Where(x => (x.InOutBounds == null || (x.InOutBounds != null && x.InOutBounds.Count == 0)));
+            if (request.Status == Status.Referred) query = query.Where(x => x.InOutBounds != null && x.InOutBounds.Count > 0);
+            if (request.Status == Status.NotReferred) query = query.Where(x => (x.InOutBounds == null || (x.InOutBounds != null && x.InOutBounds.Count == 0)));
 
             var customers = await query.ToListAsync();
             // An empty result is reported as a 500 error carrying the base file name, and no file
@@ -111,7 +107,7 @@ namespace Data.Services.Implementation
             // ReportFormat holds a single value, so at most one of the two format blocks runs and
             // formatsDone ends as 0 or 1. If neither format matches, filePath stays empty and the
             // record is still added under the base name without an extension.
-            if (request.ReportFormat == ReportFormat.csv)
+            if (request.ReportFormat == ReportFormat.CSV)
             {
                 report.Title = fileName + ".csv";
                 // Replaces the UTC default GeneratedAt with the user's timezone, date format and
@@ -143,7 +139,7 @@ namespace Data.Services.Implementation
                 formatsDone++;
             }
 
-            if (request.ReportFormat == ReportFormat.pdf)
+            if (request.ReportFormat == ReportFormat.PDF)
             {
                 report.Title = fileName + ".pdf";
                 report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
@@ -174,7 +170,7 @@ namespace Data.Services.Implementation
             {
                 // Column headings are stored as one '|'-separated string. A UserId that does not
                 // parse as a Guid is stored as Guid.Empty.
-                await AddReportRecord(filePath, string.Join('|', request.ColumnHeadings), Report_Types.Customer_Profiles.GetDisplayName(), fileName, Guid.TryParse(UserId, out var result) ? result : Guid.Empty, dbContext);
+                await AddReportRecord(filePath, string.Join('|', request.ColumnHeadings), Report_Types.CustomerProfiles.GetDisplayName(), fileName, Guid.TryParse(UserId, out var result) ? result : Guid.Empty, dbContext);
             }
             catch (Exception ex)
             {
@@ -189,7 +185,7 @@ namespace Data.Services.Implementation
             {
                 Data = new ReportGenerationData
                 {
-                    GeneratedFiles = generatedFile,
+                    GeneratedFiles = [generatedFile],
                     IsEmailSent = isEmailSent,
                     formatsDone = formatsDone,
                     baseFileName = fileName,
@@ -349,7 +345,7 @@ namespace Data.Services.Implementation
                     updateReportDto.Title += ".csv";
                 }
 
-                var result = await _storageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + ".pdf", isReport:true);
+                var result = await _storageService.RenameObject(string.Empty, report.Title, updateReportDto.Title, isPublic:true);
 
                 // A null result or any status other than 200 leaves the database row unchanged.
                 if (result?.StatusCode != 200)

@@ -71,7 +71,7 @@ namespace Data.Services.Implementation
             GeneratedFile generatedFile = new();
             // The file name uses the caller's date format from the token. The same From/To range
             // therefore gives different names for users with different formats.
-            string baseFileName = "Entity_Report_" + request.From.ToString(dateFormat) + "_" + request.To.ToString(dateFormat);
+            string baseFileName = "Entity_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
 
 
             // This ends up 0 or 1. Only one ReportFormat branch below can match a single request.
@@ -326,7 +326,7 @@ namespace Data.Services.Implementation
             string timeFormat = _jwtService.ExtractTimeFormat();
 
             GeneratedFile generatedFile = new();
-            string baseFileName = "ServiceProvider_Report_" + request.From.ToString(dateFormat) + "_" + request.To.ToString(dateFormat);
+            string baseFileName = "ServiceProvider_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
 
 
             int formatsDone = 0;

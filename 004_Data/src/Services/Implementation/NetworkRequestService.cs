@@ -86,16 +86,16 @@ namespace Data.Services.Implementation
                 case Entity_RequestType.Entity:
                     // The From and To dates go into the name in the user's date format, for
                     // example "EntityRequest_Report_01-02-2024_31-03-2024".
-                    fileName = $"EntityRequest_Report_{request.From.ToString(dateFormat)}_{request.To.ToString(dateFormat)}"; // base name
+                    fileName = $"EntityRequest_Report_{request.From.ToString(dateFormat).Replace('/', '-')}_{request.To.ToString(dateFormat).Replace('/', '-')}"; // base name
                     break;
                 case Entity_RequestType.Category:
-                    fileName = $"CategoryRequest_Report_{request.From.ToString(dateFormat)}_{request.To.ToString(dateFormat)}"; // base name
+                    fileName = $"CategoryRequest_Report_{request.From.ToString(dateFormat).Replace('/', '-')}_{request.To.ToString(dateFormat).Replace('/', '-')}"; // base name
                     break;
                 case Entity_RequestType.Location:
-                    fileName = $"LocationRequest_Report_{request.From.ToString(dateFormat)}_{request.To.ToString(dateFormat)}"; // base name
+                    fileName = $"LocationRequest_Report_{request.From.ToString(dateFormat).Replace('/', '-')}_{request.To.ToString(dateFormat).Replace('/', '-')}"; // base name
                     break;
                 case Entity_RequestType.Speciality:
-                    fileName = $"SpecialityRequest_Report_{request.From.ToString(dateFormat)}_{request.To.ToString(dateFormat)}"; // base name
+                    fileName = $"SpecialityRequest_Report_{request.From.ToString(dateFormat).Replace('/', '-')}_{request.To.ToString(dateFormat).Replace('/', '-')}"; // base name
                     break;
                 default:
                     fileName = filepath; // fallback

@@ -76,7 +76,7 @@ namespace Data.Services.Implementation
 
                 // The base name holds the From and To dates in the user's date format. The
                 // extension is added later, once the format is known.
-                string baseFileName = $"ServiceCategories_Report_{request.From.ToString(dateFormat)}_{request.To.ToString(dateFormat)}";
+                string baseFileName = $"ServiceCategories_Report_{request.From.ToString(dateFormat).Replace('/', '-')}_{request.To.ToString(dateFormat).Replace('/', '-')}";
                 int formatsDone = 0;
                 string path = string.Empty;
                 string uploadedFilePath = string.Empty;
@@ -173,10 +173,10 @@ namespace Data.Services.Implementation
                         uploadedFilePath = await _pdfReportGenerator.ExportToPdf(
                             data: mapperResponse.AsEnumerable(),
                             filePath: path,
-                            objectName: baseFileName,
+                            fileName: baseFileName,
                             columnHeadings: request.ColumnHeadings,
                             reportColumns: request.ReportColumns.ToDisplayNameList<ServiceCategoryColumns>(),
-                            headingText: "Service Category Report"
+                            reportTitle: "Service Category Report"
                         );
                     }
                     catch (Exception ex)
@@ -227,7 +227,7 @@ namespace Data.Services.Implementation
                 {
                     Data = new ReportGenerationData
                     {
-                        GeneratedFiles = generatedFiles,
+                        GeneratedFiles = [generatedFiles],
                         IsEmailSent = isEmailSent,
                         formatsDone = formatsDone,
                         baseFileName = baseFileName
@@ -395,7 +395,7 @@ namespace Data.Services.Implementation
                     };
                 }
 
-                var renamedObject = await _objectStorageService.RenameObject(string.Empty, report.Title, $"{updateReportDto.Title}.pdf");
+                var renamedObject = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
 
                 // A null result or any status other than 200 counts as failure and returns 500
                 // before anything is saved.
@@ -421,7 +421,7 @@ namespace Data.Services.Implementation
                 }
 
                 report.URL = url;
-                report.Title = updateReportDto.Title;
+                report.Title = updateReportDto.Title + Path.GetExtension(report.Title);
 
                 await this._context.SaveChangesAsync();
 

@@ -77,7 +77,7 @@ namespace Data.Services.Implementation
                 GeneratedFile generatedFile = new GeneratedFile();
                 // Dates use the user's own format string, so the file name follows it; a format
                 // such as "MM/dd/yyyy" puts slashes into the name.
-                string baseFileName = "ServiceLocations_Report_" + request.From.ToString(dateFormat) + "_" + request.To.ToString(dateFormat);
+                string baseFileName = "ServiceLocations_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
 
                 int formatsDone = 0;
                 string fileUrl = String.Empty;
@@ -220,7 +220,7 @@ namespace Data.Services.Implementation
                 {
                     Data = new ReportGenerationData
                     {
-                        GeneratedFiles = generatedFile,
+                        GeneratedFiles = [generatedFile],
                         IsEmailSent = IsEmailSent,
                         formatsDone = formatsDone,
                         baseFileName = baseFileName
@@ -408,7 +408,7 @@ namespace Data.Services.Implementation
                 // The new object name always gets ".pdf" appended, whatever the stored report's
                 // type; the old object is found by the stored title, which already carries its
                 // extension.
-                var response = await _storageService.RenameObject("", report.Title, updateReportDto.Title + ".pdf", true);
+                var response = await _storageService.RenameObject("", report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
 
                 if (response?.StatusCode != 200)
                 {
@@ -434,7 +434,7 @@ namespace Data.Services.Implementation
                 // Both fields are changed only after storage reports 200, so a failed rename never
                 // alters the database row.
                 report.URL = url;
-                report.Title = updateReportDto.Title;
+                report.Title = updateReportDto.Title + Path.GetExtension(report.Title);
 
                 await _context.SaveChangesAsync();
 

@@ -11,7 +11,7 @@ using Models.DB.Users;
 using Models.Dto.Dashboard;
 using Models.Dto.Reports;
 using Models.Dto.Surveys;
-using Models.Utility;
+using Constants = Models.Utility.Constants;
 using Models.VM;
 using Models.VM.Reports;
 using System;
@@ -65,14 +65,14 @@ namespace Data.Services.Implementation
                 GeneratedFile generatedFiles = new GeneratedFile();
                 // From and To appear only in the file name, formatted with the user's date format.
                 // The survey query below is given an empty search term and no date range.
-                string baseFileName = "CustomerSurvey_Report_" + request.From.ToString(dateFormat) + "_" + request.To.ToString(dateFormat);
+                string baseFileName = "CustomerSurvey_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
                 int formatsDone = 0;
                 string tempFilePath = string.Empty;
                 string uploadedFilePath = string.Empty;
                 var data = await _surveyService.GetCustomerSurveys(tenantId, new SearchPage<int>
                 {
                     SearchTerm = string.Empty
-                }, timezone: timezone);
+                }, Timezone: timezone);
 
                 // The cast throws InvalidCastException unless data.Data is exactly a
                 // List<CustomerSurveyDto>. That exception is not caught here and propagates to the
@@ -181,7 +181,7 @@ namespace Data.Services.Implementation
                     var isSavedSuccessfull = await AddReportRecord(uploadedFilePath, String.Join('|', request.ColumnHeadings), Constants.EnumHelper.GetDisplayName(Models.Dto.Reports.Report_Types.Survey), baseFileName, Guid.TryParse(UserId, out var guid) ? guid : Guid.Empty, dbContext);
 
                     string generatedAt = report.GeneratedAt ?? DateTime.UtcNow.ToString();
-                    string reportType = Constants.EnumHelper.GetDisplayName(Models.Dto.Reports.Report_Types.Customers);
+                    string reportType = Constants.EnumHelper.GetDisplayName(Models.Dto.Reports.Report_Types.Survey);
                 }
                 catch (Exception ex)
                 {
@@ -195,7 +195,7 @@ namespace Data.Services.Implementation
 
                 return new ResponseModel()
                 {
-                    Data = new ReportGenerationData { GeneratedFiles = generatedFiles, IsEmailSent = false, formatsDone = formatsDone, baseFileName = baseFileName },
+                    Data = new ReportGenerationData { GeneratedFiles = [generatedFiles], IsEmailSent = false, formatsDone = formatsDone, baseFileName = baseFileName },
                     StatusCode = 200,
                     Title = baseFileName,
                 };
@@ -345,7 +345,7 @@ namespace Data.Services.Implementation
 
                 // The storage object is renamed to the new title with ".pdf" appended. The Title
                 // saved below keeps the name without that extension.
-                var renameResponse = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + ".pdf", true);
+                var renameResponse = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
 
                 if (renameResponse?.StatusCode != 200)
                 {
@@ -369,7 +369,7 @@ namespace Data.Services.Implementation
                 // The row is updated only after the storage rename reported 200, so a failed
                 // rename leaves the database untouched.
                 report.URL = newPath;
-                report.Title = updateReportDto.Title;
+                report.Title = updateReportDto.Title + Path.GetExtension(report.Title);
 
                 await _context.SaveChangesAsync();
 

@@ -20,6 +20,5 @@ namespace Data.Services.Contract.Reports
         /// context.
         /// </summary>
         Task<bool> AddReportRecord(string filePath, string columns, string reportType, string title, Guid userId, ApplicationDbContext dbContext);
-        Task<bool> SendReportGenerationEmail(Guid userId, string baseFileName, List<string> reportTypes, string generatedAt);
     }
 }

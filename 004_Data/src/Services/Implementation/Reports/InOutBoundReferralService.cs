@@ -72,7 +72,7 @@ namespace Data.Services.Implementation.Reports
             string dateFormat = _jwtService.ExtractDateFormat();
             string timeFormat = _jwtService.ExtractTimeFormat();
             GeneratedFile generatedFiles = new GeneratedFile();
-            string baseFileName = "InboundReferral_Report_" + request.From.ToString(dateFormat) + "_" + request.To.ToString(dateFormat);
+            string baseFileName = "InboundReferral_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
             int formatsDone = 0;
             string localpath = string.Empty, uploadedFilePath = string.Empty, title = "InboundReferrals";
             bool isEmailSent = false;
@@ -309,7 +309,7 @@ namespace Data.Services.Implementation.Reports
             string dateFormat = _jwtService.ExtractDateFormat();
             string timeFormat = _jwtService.ExtractTimeFormat();
             GeneratedFile generatedFiles = new GeneratedFile();
-            string baseFileName = "OutboundReferral_Report_" + request.From.ToString(dateFormat) + "_" + request.To.ToString(dateFormat);
+            string baseFileName = "OutboundReferral_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
             int formatsDone = 0;
             string localpath = string.Empty, uploadedFilePath = string.Empty;
             bool isEmailSent = false;

@@ -1,0 +1,102 @@
+using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
+
+namespace TallaNo.Tests;
+
+public class ReportsPartOneTests : IClassFixture<TestApp>
+{
+    private readonly TestApp app;
+
+    public ReportsPartOneTests(TestApp app) => this.app = app;
+
+    [Fact]
+    public async Task Customer_profiles_are_exported_with_the_picked_columns_as_csv_and_pdf()
+    {
+        var data = await new ReportTestData(app).Create();
+        const string columns = "ReportColumns=Name&ReportColumns=Email&ReportColumns=CreatedBy&ColumnHeadings=Name&ColumnHeadings=Email&ColumnHeadings=Created By";
+
+        var (csv, body) = await data.Generate("CustomerProfile/generate-customer-profile", $"DateField=CreatedDate&Status=Referred&ReportFormat=CSV&{columns}");
+        var (pdf, _) = await data.Generate("CustomerProfile/generate-customer-profile", $"DateField=CreatedDate&Status=Referred&ReportFormat=PDF&{columns}");
+
+        var lines = ReportTestData.Lines(csv);
+        Assert.Equal("Name,Email,Created By", lines[0]);
+        Assert.Contains("Casey  Client,casey@client.example,Ann Admin", lines);
+        Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(pdf), 0, 4));
+        var report = await data.Stored(body.GetProperty("title").GetString()!);
+        Assert.Equal(("CustomerProfiles", "Name|Email|Created By"), (report.ReportTypes, report.Columns));
+    }
+
+    [Fact]
+    public async Task Customer_profiles_answer_no_data_when_no_customer_matches()
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var body = await data.Client.PatchAsync($"api/Reports/CustomerProfile/generate-customer-profile?From=2001-01-01&To=2001-01-02&DateField=CreatedDate&ReportFormat=CSV&ReportColumns=Name&ColumnHeadings=Name", null);
+
+        Assert.Contains("No data found.", await body.Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public async Task Service_categories_are_exported_with_their_specialties()
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var (csv, _) = await data.Generate("ServiceCategories/generate-service-categories",
+            "ReportFormat=CSV&ReportColumns=Name&ReportColumns=Specialties&ReportColumns=Created_by&ColumnHeadings=Category&ColumnHeadings=Specialties&ColumnHeadings=Created by");
+
+        var lines = ReportTestData.Lines(csv);
+        Assert.Equal("Category,Specialties,Created by", lines[0]);
+        Assert.Equal("Therapy,\"Speech,Occupational\",Ann Admin", lines[1]);
+    }
+
+    [Fact]
+    public async Task Service_locations_carry_city_county_and_state_names()
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var (csv, _) = await data.Generate("ServiceLocations/generate-service-locations",
+            "ReportFormat=CSV&ReportColumns=City&ReportColumns=State&ReportColumns=County&ReportColumns=Location&ColumnHeadings=City&ColumnHeadings=State&ColumnHeadings=County&ColumnHeadings=Location");
+
+        Assert.Equal(["City,State,County,Location", "San Diego,California,San Diego County,1 Main St"], ReportTestData.Lines(csv));
+    }
+
+    [Fact]
+    public async Task Customer_surveys_are_exported_with_their_answers()
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var (csv, _) = await data.Generate("SurveyReport/generate-survey-report",
+            "ReportFormat=CSV&SurveyReportColumns=CustomerName&SurveyReportColumns=Provider&SurveyReportColumns=Reviews&ColumnHeadings=Customer&ColumnHeadings=Provider&ColumnHeadings=Reviews");
+
+        Assert.Contains("Casey Client,Kind Clinic,4", ReportTestData.Lines(csv));
+    }
+
+    [Theory]
+    [InlineData("CustomerProfile", "generate-customer-profile", "DateField=CreatedDate&Status=Referred&ReportColumns=Name&ColumnHeadings=Name")]
+    [InlineData("ServiceCategories", "generate-service-categories", "ReportColumns=Name&ColumnHeadings=Name")]
+    [InlineData("ServiceLocations", "generate-service-locations", "ReportColumns=City&ColumnHeadings=City")]
+    [InlineData("SurveyReport", "generate-survey-report", "SurveyReportColumns=CustomerName&ColumnHeadings=Customer")]
+    public async Task Stored_reports_are_listed_renamed_and_deleted(string controller, string generate, string query)
+    {
+        var data = await new ReportTestData(app).Create();
+        var (file, body) = await data.Generate($"{controller}/{generate}", "ReportFormat=PDF&" + query);
+        var id = (await data.Stored(body.GetProperty("title").GetString()!)).Id;
+        var newTitle = "Renamed-" + Guid.NewGuid().ToString("N");
+
+        var list = await data.Client.GetFromJsonAsync<JsonElement>($"api/Reports/{controller}/get-all-reports?pageNo=1&pageSize=10&filterBy=1&searchTerm=Report");
+        var renamed = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle });
+        var taken = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle + ".pdf" });
+        var unknown = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id = Guid.NewGuid(), title = "x" });
+
+        Assert.Contains(id.ToString(), list.ToString());
+        Assert.Equal(HttpStatusCode.OK, renamed.StatusCode);
+        Assert.True(File.Exists(Path.Combine(ReportTestData.Storage, "tallano-public", newTitle + ".pdf")));
+        Assert.False(File.Exists(file));
+        Assert.Equal(newTitle + ".pdf", (await data.Stored(newTitle + ".pdf")).Title);
+        Assert.Equal(HttpStatusCode.Conflict, taken.StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, unknown.StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
+    }
+}
