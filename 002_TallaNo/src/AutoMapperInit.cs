@@ -263,7 +263,7 @@ namespace TallaNo
                 
 
                 cfg.CreateMap<UserEntity, EntityReportDto>()
-                    .ForMember(dest => dest.CreatedAt, opt => opt.MapFrom(src => src.Created_at))
+                    .ForMember(dest => dest.Created_At, opt => opt.MapFrom(src => src.Created_at))
                     .ForMember(dest => dest.CreatedBy, opt => opt.MapFrom(src => $"{src.CreatedBy.FirstName} {src.CreatedBy.LastName}"))
                     .ForMember(dest => dest.Addressline1, opt => opt.MapFrom(src => src.EntityAddresses.FirstOrDefault().AddressLine1))
                     .ForMember(dest => dest.City, opt => opt.MapFrom(src => src.EntityAddresses.FirstOrDefault().City.ToString()))

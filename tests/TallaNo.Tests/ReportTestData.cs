@@ -39,6 +39,13 @@ public class ReportTestData
             db.Specialties.AddRange(new Specialty { Name = "Speech", CategoryId = category.Id, UserId = Admin.Id }, new Specialty { Name = "Occupational", CategoryId = category.Id, UserId = Admin.Id });
             db.EntityAddresses.Add(new EntityAddress { UserEntityId = link.Id, AddressLine1 = "1 Main St", State = 1, County = 2, City = 3 });
             db.InOutBounds.Add(new InOutBound { GroupId = Guid.NewGuid(), CustomerId = customer.Id, ReferById = Admin.Id, ReferToId = entity.Id, AssignToId = link.Id, Status = 3 });
+            db.InOutBounds.Add(new InOutBound { GroupId = Guid.NewGuid(), CustomerId = customer.Id, ReferById = entity.Id, ReferToId = Admin.Id, Status = 1 });
+            db.EntityRequests.Add(new EntityRequest
+            {
+                RequestType = 3, Status = 3, UserEntityId = link.Id,
+                JsonObj = "{\"FirstName\":\"New\",\"LastName\":\"Practice\",\"Email\":\"new@practice.example\",\"Phone\":\"5550170\",\"CountryCode\":\"+1\",\"UserAddress\":[{\"AddressLine1\":\"5 Oak Ave\"}]}"
+            });
+            db.EntityRequests.Add(new EntityRequest { RequestType = 2, Status = 1, UserEntityId = link.Id, JsonObj = "{\"Name\":\"Nutrition\",\"Color\":\"#00aa00\"}" });
             var survey = new CustomerSurvey { CustomerId = customer.Id, TenantId = tenant.Id, UserEntityId = link.Id };
             survey.CustomerSurveyQuestions.Add(new CustomerSurveyQuestion { SurveyType = 1, Reviews = 4 });
             db.CustomerSurveys.Add(survey);

@@ -64,7 +64,7 @@ namespace TallaNo.Controllers
         {
             // One listing endpoint serves two report types; isLoadingServiceProvider true selects
             // service-provider reports, false or absent selects entity reports.
-            ReportTypes reportTypes = isLoadingServiceProvider ? ReportTypes.Service_Providers_Profile : ReportTypes.Entities_Profile;
+            ReportTypes reportTypes = isLoadingServiceProvider ? ReportTypes.ServiceProvider : ReportTypes.Entities;
             // The chosen type's display name must match the stored report type for rows to be
             // returned.
             var serviceResp = await _entityReportService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, reportTypes.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);

@@ -66,14 +66,14 @@ namespace TallaNo.Controllers
         {
             // Inbound and outbound reports share one service listing method and are told apart
             // only by the report-type display name.
-            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.Inbound_Referral.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.InboundReferrals.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpGet("get-outbound-reports")]
         public async Task<object> GetAllOutBoundReports(int pageNo = 1, int pageSize = 10, int filterBy = 0, string searchTerm = "")
         {
-            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.Outbound_Referral.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.OutboundReferrals.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 

@@ -50,7 +50,7 @@ namespace TallaNo.Controllers
         [HttpGet("get-all-reports")]
         public async Task<object> GetAllReports(int pageNo = 1, int pageSize = 10, int filterBy = 0, string searchTerm = "")
         {
-            var serviceResp = await _networkRequestService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.Network_Request.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _networkRequestService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.NetworkRequests.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
         [HttpPut("UpdateReportName")]

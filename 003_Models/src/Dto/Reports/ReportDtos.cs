@@ -54,7 +54,7 @@ namespace Models.Dto.Reports
         public string? Ratings { get; set; }
         public string? Category { get; set; }
         public string? CreatedBy { get; set; }
-        public string? CreatedAt { get; set; }
+        public string? Created_At { get; set; }
         public string? EntitySpecialties { get; set; }
         public string? Status { get; set; }
         public string? City { get; set; }

@@ -71,9 +71,9 @@ namespace Models.Dto.User
         public string? AddressLine2 { get; set; }
         public decimal? Latitude { get; set; }
         public decimal? Longitude { get; set; }
-        public int? City { get; set; }
-        public int? State { get; set; }
-        public int? County { get; set; }
+        public int City { get; set; }
+        public int State { get; set; }
+        public int County { get; set; }
         public string[]? EntityServiceProviders { get; set; }
         public string? EntityLinkId { get; set; }
         public SPEntityAddressSpecialtyVM[]? LinkEntityAddressesIds { get; set; }

@@ -13,18 +13,15 @@ using Models;
 using Models.Dto.CategoriesSpecialty;
 using Models.Dto.CustomFields;
 using Models.Dto.Dashboard;
-using Models.Dto.Filters;
 using Models.Dto.Reports;
 using Models.Dto.User;
 using Models.DB;
 using Models.VM;
 using Models.DB.CategoriesSpecialty;
 using Models.DB.CustomFields;
-using Models.DB.Filters;
 using Models.DB.Surveys;
 using Models.DB.Users;
 using Models.Utility.Constants;
-using static Models.Utility.Constants.Constants;
 
 namespace Data.Services.Implementation
 {
@@ -84,7 +81,7 @@ namespace Data.Services.Implementation
 
             TableDisplayFieldsDto<EntityReportDto> displayFieldsDto = new();
             var query = UnitOfWork.UserEntity
-                .GetQueryable(x => x.UserId == adminId && x.Entity.Status != (int)Status.Inactive && x.EntityType == (int)request.EntityType)
+                .GetQueryable(x => x.UserId == adminId && x.Entity.Status != (int)Data.Utility.Constants.UserStatus.Inactive && x.EntityType == (int)request.EntityType)
                 .Include(x => x.Entity).Include(x => x.EntityAddresses).ThenInclude(x => x.EntityAddressSpecialties)
                 .ThenInclude(x => x.EntitySpecialty).Include(x => x.Category).Include(x => x.CreatedBy).Include(x => x.EntitySpecialties)
                 .ThenInclude(x => x.Specialty).Include(x => x.CustomerSurvey).ThenInclude(x => x.CustomerSurveyQuestions).AsSplitQuery().AsNoTracking();
@@ -117,7 +114,7 @@ namespace Data.Services.Implementation
                     .Include(x => x.Entity) // Include related data
                     .ToList();
             }
-            else if (request.EntityType == Entity_Types.ServiceProvider)
+            else if (request.EntityType == Entity_Types.Entity)
             {
                 // EntityType 1 is the service-provider value throughout this file. Only those ids
                 // are used to find address links.
@@ -168,7 +165,7 @@ namespace Data.Services.Implementation
                 {
                     // CreatedAt arrives as text. It is parsed, shifted into the caller's timezone,
                     // then formatted again with the caller's date and time formats.
-                    item.CreatedAt = TimeZoneConverter.ConvertToTimezone(Convert.ToDateTime(item.CreatedAt), timezone).ToString(dateFormat + " " + timeFormat).ToString();
+                    item.Created_At = TimeZoneConverter.ConvertToTimezone(Convert.ToDateTime(item.Created_At), timezone).ToString(dateFormat + " " + timeFormat).ToString();
 
                     if (request.EntityType == Entity_Types.Individual)
                     {
@@ -181,7 +178,7 @@ namespace Data.Services.Implementation
                         item.State = _cityStateCountiesHelper.GetStateById(state).Name;
                         item.County = _cityStateCountiesHelper.GetCountyByStateIdAndCountyId(state, county).Name;
                     }
-                    else if (request.EntityType == Entity_Types.ServiceProvider)
+                    else if (request.EntityType == Entity_Types.Entity)
                     {
                         // Each row's EntityServiceProviders text is read as the provider id. Text
                         // that is not numeric makes Convert.ToInt64 throw.
@@ -207,7 +204,7 @@ namespace Data.Services.Implementation
 
                 // Rows are ordered on the already formatted CreatedAt strings, so they compare as
                 // text.
-                var entitiesDtoSorted = entitiesDto.OrderByDescending(x => x.CreatedAt).ToList();
+                var entitiesDtoSorted = entitiesDto.OrderByDescending(x => x.Created_At).ToList();
 
                 var allEntities = entitiesDtoSorted.ToList();
 
@@ -288,7 +285,7 @@ namespace Data.Services.Implementation
                 {
                     // Column headings are stored joined with '|'. A UserId that is not a Guid is
                     // recorded as Guid.Empty rather than failing.
-                    _ = await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.EntityReport.GetDisplayName(), baseFileName, (Guid.TryParse(UserId, out Guid id) ? id : Guid.Empty), dbContext);
+                    _ = await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.Entities.GetDisplayName(), baseFileName, (Guid.TryParse(UserId, out Guid id) ? id : Guid.Empty), dbContext);
                 }
                 catch (Exception ex)
                 {
@@ -301,7 +298,7 @@ namespace Data.Services.Implementation
 
             response.Data = new ReportGenerationData()
             {
-                GeneratedFiles = generatedFile,
+                GeneratedFiles = [generatedFile],
                 IsEmailSent = isEmailSent,
                 formatsDone = formatsDone,
                 baseFileName = baseFileName
@@ -337,10 +334,10 @@ namespace Data.Services.Implementation
 
             // 1 stands for service provider and 2 for individual. It is passed as text to the
             // table configuration lookup.
-            int type = request.EntityType == Entity_Types.ServiceProvider ? 1 : 2;
+            int type = request.EntityType == Entity_Types.Entity ? 1 : 2;
             TableDisplayFieldsDto<UserEntityBasicDetails> displayFieldsDto = new();
             var query = UnitOfWork.UserEntity
-                .GetQueryable(x => x.UserId == adminId && x.Entity.Status != (int)Status.Inactive && x.EntityType == (int)request.EntityType)
+                .GetQueryable(x => x.UserId == adminId && x.Entity.Status != (int)Data.Utility.Constants.UserStatus.Inactive && x.EntityType == (int)request.EntityType)
                 .Include(x => x.Entity).Include(x => x.EntityAddresses).ThenInclude(x => x.EntityAddressSpecialties)
                 .ThenInclude(x => x.EntitySpecialty).Include(x => x.Category).Include(x => x.CreatedBy).Include(x => x.EntitySpecialties)
                 .ThenInclude(x => x.Specialty).Include(x => x.CustomerSurvey).ThenInclude(x => x.CustomerSurveyQuestions).AsSplitQuery().AsNoTracking();
@@ -348,7 +345,7 @@ namespace Data.Services.Implementation
             // The column configuration is applied against the query before it is run. Display
             // fields are filled for the Individual or ServiceProvider export type to match the
             // request.
-            await _tableConfigurationService.Get<UserEntityBasicDetails, UserEntity>(request.EntityType == Entity_Types.Individual ? CustomFieldsTypes.IndividualExport : CustomFieldsTypes.ServiceProviderExport, type.ToString(), displayFieldsDto, query, true);
+            await _tableConfigurationService.Get<UserEntityBasicDetails, UserEntity>(request.EntityType == Entity_Types.Individual ? CustomFieldsTypes.Individual : CustomFieldsTypes.Entity, type.ToString(), displayFieldsDto, query, true);
 
 
             List<UserEntity> query2 = await query.ToListAsync();
@@ -389,7 +386,7 @@ namespace Data.Services.Implementation
                     .Include(x => x.Entity) // Include related data
                     .ToList();
             }
-            else if (request.EntityType == Entity_Types.ServiceProvider)
+            else if (request.EntityType == Entity_Types.Entity)
             {
                 // Only rows of type 1 take part in address linking. Any other rows keep empty link
                 // data.
@@ -561,7 +558,7 @@ namespace Data.Services.Implementation
                     City = _cityStateCountiesHelper.GetCityById(item.City).Name,
                     State = _cityStateCountiesHelper.GetStateById(item.State).Name,
                     County = _cityStateCountiesHelper.GetCountyByStateIdAndCountyId(item.State, item.County).Name,
-                    CreatedAt = item.Created_at.ToString(),
+                    Created_At = item.Created_at.ToString(),
                     CreatedBy = item.CreatedBy.FirstName + " " + item.CreatedBy.LastName,
                     Email = item.Email,
                     Entity = item.Entity.FirstName + " " + item.Entity.LastName,
@@ -635,7 +632,7 @@ namespace Data.Services.Implementation
 
             try
             {
-                _ = await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.ProvidersReport.GetDisplayName(), baseFileName, (Guid.TryParse(userId, out Guid id) ? id : Guid.Empty), dbContext);
+                _ = await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.ServiceProvider.GetDisplayName(), baseFileName, (Guid.TryParse(userId, out Guid id) ? id : Guid.Empty), dbContext);
             }
             catch (Exception ex)
             {
@@ -647,7 +644,7 @@ namespace Data.Services.Implementation
 
             response.Data = new ReportGenerationData()
             {
-                GeneratedFiles = generatedFile,
+                GeneratedFiles = [generatedFile],
                 IsEmailSent = isEmailSent,
                 formatsDone = formatsDone,
                 baseFileName = baseFileName
@@ -807,7 +804,7 @@ namespace Data.Services.Implementation
 
                     // The stored object is renamed before the database is touched. If the rename
                     // fails, the record keeps its old title and URL.
-                    var googleReportObject = await _objectStorageService.RenameObject(string.Empty, record.Title, updateReportDto.Title, true);
+                    var googleReportObject = await _objectStorageService.RenameObject(string.Empty, record.Title, updateReportDto.Title + Path.GetExtension(record.Title), true);
 
                     if (googleReportObject?.StatusCode != 200)
                     {
@@ -833,7 +830,7 @@ namespace Data.Services.Implementation
                     // Both fields change in one SaveChanges, so the title and URL are stored
                     // together.
                     record.URL = url;
-                    record.Title = updateReportDto.Title;
+                    record.Title = updateReportDto.Title + Path.GetExtension(record.Title);
 
                     // Save changes
                     await _context.SaveChangesAsync();

@@ -14,12 +14,9 @@ using Models.Dto;
 using Models.Dto.CustomFields;
 using Models.Dto.Dashboard;
 using Models.Dto.Reports;
-using Models.Dto.SmartIdeas;
 using Models.Utility.Constants;
 using Models.VM;
 using Models.VM.Reports;
-using Models.VM.SmartIdeas;
-using Models.VM.SmartIdeas.Contacts;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -279,7 +276,7 @@ namespace Data.Services.Implementation
 
             // Title and baseFileName include the extension, for example
             // "EntityRequest_Report_..._....csv".
-            return new ResponseModel { Data = new ReportGenerationData() { GeneratedFiles = generatedFile, IsEmailSent = isEmailSent, formatsDone = formatsDone, baseFileName = filepath }, StatusCode = 200, Title = filepath };
+            return new ResponseModel { Data = new ReportGenerationData() { GeneratedFiles = [generatedFile], IsEmailSent = isEmailSent, formatsDone = formatsDone, baseFileName = filepath }, StatusCode = 200, Title = filepath };
         }
 
         /// <summary>
@@ -483,7 +480,7 @@ namespace Data.Services.Implementation
 
                 // The storage object is renamed before the database row changes. If the rename
                 // fails, the row keeps its old title and URL.
-                var response = await _objectStorageService.RenameObject(string.Empty, record.Title, $"{updateReportDto.Title}.pdf", true);
+                var response = await _objectStorageService.RenameObject(string.Empty, record.Title, updateReportDto.Title + Path.GetExtension(record.Title), true);
                 if (response?.StatusCode != 200)
                 {
                     return new ResponseModel()
@@ -504,7 +501,7 @@ namespace Data.Services.Implementation
                 }
 
                 record.URL = preSignedURL;
-                record.Title = updateReportDto.Title;
+                record.Title = updateReportDto.Title + Path.GetExtension(record.Title);
 
                 await _context.SaveChangesAsync();
 

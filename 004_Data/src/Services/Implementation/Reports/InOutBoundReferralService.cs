@@ -5,12 +5,10 @@ using Microsoft.EntityFrameworkCore;
 using Models;
 using Models.Dto.CustomFields;
 using Models.Dto.Dashboard;
-using Models.Dto.InOutBound;
 using Models.Dto.Reports;
 using Models.DB;
 using Models.Utility.Constants;
 using Models.VM.Reports;
-using static Models.Utility.Constants.ConstantsClass;
 using Models.Dto.User;
 using Models.Dto.CategoriesSpecialty;
 using Models.Dto;
@@ -81,16 +79,16 @@ namespace Data.Services.Implementation.Reports
             IQueryable<InOutBound> query = null;
             // Sub-admins get the referrals assigned to them; everyone else gets the referrals sent
             // to them. Cancelled and declined referrals are excluded in both cases.
-            if (user != null && user.EntityType == (int)UserType.SubAdmin)
+            if (user != null && user.EntityType == (int)UserTypes.AdminStaff)
             {
-                query = UnitOfWork.InOutBound.GetQueryable(x => x.Status != (int)BoundType.Cancelled && x.Status != (int)BoundType.Declined
+                query = UnitOfWork.InOutBound.GetQueryable(x => x.Status != (int)BoundStatus.Cancelled && x.Status != (int)BoundStatus.Rejected
                 && x.AssignToId.Equals(user.Id)
                 ).Include(x => x.Customer).Include(x => x.ReferBy).Include(x => x.ReferTo)
                     .AsQueryable();
             }
             else
             {
-                query = UnitOfWork.InOutBound.GetQueryable(x => x.Status != (int)BoundType.Cancelled && x.Status != (int)BoundType.Declined
+                query = UnitOfWork.InOutBound.GetQueryable(x => x.Status != (int)BoundStatus.Cancelled && x.Status != (int)BoundStatus.Rejected
                 && x.ReferToId.Equals(userId)).Include(x => x.Customer).Include(x => x.ReferBy).Include(x => x.ReferTo).AsQueryable();
             }
 
@@ -102,7 +100,7 @@ namespace Data.Services.Implementation.Reports
             // A referral exactly 72 hours old keeps its stored status.
             foreach (var referral in referralList.Where(x => x.Created_at.AddHours(72) < DateTime.UtcNow).ToArray())
             {
-                referral.Status = (int)BoundType.OverDue;
+                referral.Status = (int)BoundStatus.Expired;
             }
             var referralsDto = Mapper.Map<List<InOutBoundDto>>(referralList);
             foreach (var item in referralsDto)
@@ -147,7 +145,7 @@ namespace Data.Services.Implementation.Reports
                     }
 
 
-                    item.EnumStatusModel = new EnumStatusModel((BoundType)item.Status);
+                    item.EnumStatusModel = new EnumStatusModel((BoundStatus)item.Status);
                     var category = entityUsers.Where(x => x.EntityId.Equals(item.ReferById)).Select(x => x.Category).FirstOrDefault();
                     if (item.ReferBy != null)
                     {
@@ -199,7 +197,7 @@ namespace Data.Services.Implementation.Reports
             InOutBoundReferralReport reports = new InOutBoundReferralReport();
             // If the format is neither CSV nor PDF, no file is made. formatsDone stays 0, and the
             // record below is still added with an empty path.
-            if (request.ReportFormat == Constants.ReportFormat.Csv && table.Data.Count > 0)
+            if (request.ReportFormat == ReportFormat.CSV && table.Data.Count > 0)
             {
                 #region csv format
 
@@ -235,7 +233,7 @@ namespace Data.Services.Implementation.Reports
                 #endregion
                 formatsDone++;
             }
-            else if (request.ReportFormat == Constants.ReportFormat.Pdf && table.Data.Count > 0)
+            else if (request.ReportFormat == ReportFormat.PDF && table.Data.Count > 0)
             {
                 #region pdf format
                 title = baseFileName + ".pdf";
@@ -276,7 +274,7 @@ namespace Data.Services.Implementation.Reports
                     // is a different instance from the request's context. Changes tracked in the
                     // request's context, such as the OverDue statuses set above, are not saved by
                     // this call. A userId that is not a GUID is stored as Guid.Empty.
-                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.InBoundReferral.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var temp) ? temp : Guid.Empty, _repo);
+                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.InboundReferrals.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var temp) ? temp : Guid.Empty, _repo);
                 }
             }
             catch (Exception e)
@@ -292,7 +290,7 @@ namespace Data.Services.Implementation.Reports
             {
                 Data = new ReportGenerationData()
                 {
-                    GeneratedFiles = generatedFiles,
+                    GeneratedFiles = [generatedFiles],
                     IsEmailSent = isEmailSent,
                     formatsDone = formatsDone,
                     baseFileName = baseFileName
@@ -361,7 +359,7 @@ namespace Data.Services.Implementation.Reports
                     }
 
 
-                    item.EnumStatusModel = new EnumStatusModel((BoundType)item.Status);
+                    item.EnumStatusModel = new EnumStatusModel((BoundStatus)item.Status);
                     var category = entityUsers.Where(x => x.EntityId.Equals(item.ReferToId)).Select(x => x.Category).FirstOrDefault();
                     if (item.ReferTo != null)
                     {
@@ -389,7 +387,7 @@ namespace Data.Services.Implementation.Reports
                 Date = TimeZoneConverter.ConvertToTimezone(x.Created_at, timezone).ToString(dateFormat + " " + timeFormat),
                 Note = x.Notes ?? string.Empty,
                 Expiration = "",
-                Status = x.EnumStatusModel != null ? x.EnumStatusModel.Name : string.Empty,
+                Status = x.EnumStatusModel is EnumStatusModel status ? status.Name : string.Empty,
             }).ToList();
 
             // An empty result returns 500 with the title set to the base name without an
@@ -404,7 +402,7 @@ namespace Data.Services.Implementation.Reports
                 };
             }
             InOutBoundReferralReport reports = new InOutBoundReferralReport();
-            if (request.ReportFormat == Constants.ReportFormat.Csv)
+            if (request.ReportFormat == ReportFormat.CSV)
             {
                 #region csv format
 
@@ -436,7 +434,7 @@ namespace Data.Services.Implementation.Reports
                 #endregion
                 formatsDone++;
             }
-            else if (request.ReportFormat == Constants.ReportFormat.Pdf)
+            else if (request.ReportFormat == ReportFormat.PDF)
             {
                 #region pdf format
                 title = baseFileName + ".pdf";
@@ -475,7 +473,7 @@ namespace Data.Services.Implementation.Reports
                     var _repo = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
                     // The record is written through a context from a new scope, separate from the
                     // request's context. A non-GUID userId is stored as Guid.Empty.
-                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.OutBoundReferral.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var temp) ? temp : Guid.Empty, _repo);
+                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.OutboundReferrals.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var temp) ? temp : Guid.Empty, _repo);
                 }
             }
             catch (Exception e)
@@ -491,7 +489,7 @@ namespace Data.Services.Implementation.Reports
             {
                 Data = new ReportGenerationData()
                 {
-                    GeneratedFiles = generatedFiles,
+                    GeneratedFiles = [generatedFiles],
                     IsEmailSent = isEmailSent,
                     formatsDone = formatsDone,
                     baseFileName = baseFileName
@@ -637,7 +635,7 @@ namespace Data.Services.Implementation.Reports
                 }
                 // The storage object is looked up by the stored Title and renamed to the new title
                 // plus ".pdf". This happens whatever type the report was generated as.
-                var newLocation = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + ".pdf", true);
+                var newLocation = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
 
                 if (newLocation == null || newLocation.StatusCode != 200)
                     return new ResponseModel()
@@ -656,7 +654,7 @@ namespace Data.Services.Implementation.Reports
                 // throws, the file has already moved while the record keeps its old title and URL.
                 // When the response has no "Url" key, the stored URL becomes empty.
                 report.URL = tempUrl;
-                report.Title = updateReportDto.Title;
+                report.Title = updateReportDto.Title + Path.GetExtension(report.Title);
                 // Title and URL are saved together in one SaveChanges.
                 await _context.SaveChangesAsync();
                 var result = new

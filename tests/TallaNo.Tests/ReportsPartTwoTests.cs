@@ -1,0 +1,86 @@
+using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
+
+namespace TallaNo.Tests;
+
+public class ReportsPartTwoTests : IClassFixture<TestApp>
+{
+    private readonly TestApp app;
+
+    public ReportsPartTwoTests(TestApp app) => this.app = app;
+
+    [Fact]
+    public async Task Network_requests_of_the_chosen_type_are_exported_with_the_picked_columns()
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var (entities, _) = await data.Generate("NetworkRequestReport/generate-network-request-report",
+            "ReportFormat=CSV&RequestType=Entity&EntityRequestColumns=Name&EntityRequestColumns=Entity_Email&EntityRequestColumns=Entity_Address&EntityRequestColumns=Sender_Name&EntityRequestColumns=Status" +
+            "&ColumnHeadings=Name&ColumnHeadings=Email&ColumnHeadings=Address&ColumnHeadings=Sender&ColumnHeadings=Status");
+        var (categories, _) = await data.Generate("NetworkRequestReport/generate-network-request-report",
+            "ReportFormat=CSV&RequestType=Category&CategoryRequestColumns=Name&CategoryRequestColumns=Status&ColumnHeadings=Category&ColumnHeadings=Status");
+
+        Assert.Equal(["Name,Email,Address,Sender,Status", "New Practice,new@practice.example,5 Oak Ave,Kind Clinic,Pending"], ReportTestData.Lines(entities));
+        Assert.Equal(["Category,Status", "Nutrition,Active"], ReportTestData.Lines(categories));
+    }
+
+    [Fact]
+    public async Task Entities_and_service_providers_are_exported_with_address_names_and_category()
+    {
+        var data = await new ReportTestData(app).Create();
+        const string columns = "ReportColumns=Name&ReportColumns=Category&ReportColumns=City&ReportColumns=State&ReportColumns=County" +
+            "&ColumnHeadings=Name&ColumnHeadings=Category&ColumnHeadings=City&ColumnHeadings=State&ColumnHeadings=County";
+        var provider = await app.AddUser(u => { u.FirstName = "Sole"; u.LastName = "Provider"; u.Status = 1; });
+        var link = await app.AddUserEntity(data.Admin, provider, await app.Db(db => Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions.FirstAsync(db.Categories, c => c.TenantId == data.Admin.TenantId)), entityType: 2);
+        await app.Db(async db => { db.EntityAddresses.Add(new Models.DB.Users.EntityAddress { UserEntityId = link.Id, AddressLine1 = "7 Elm St", State = 2, County = 1, City = 5 }); await db.SaveChangesAsync(); });
+
+        var (entities, _) = await data.Generate("EntitiesReport/generate-entities-Report", "ReportFormat=CSV&EntityType=Individual&" + columns);
+        var (providers, _) = await data.Generate("EntitiesReport/generate-service-provider-Report", "ReportFormat=CSV&EntityType=Entity&" + columns);
+
+        Assert.Equal(["Name,Category,City,State,County", "Kind Clinic,Therapy,San Diego,California,San Diego County"], ReportTestData.Lines(entities));
+        Assert.Equal(["Name,Category,City,State,County", ",Therapy,Brooklyn,New York,Kings County"], ReportTestData.Lines(providers));
+    }
+
+    [Fact]
+    public async Task Inbound_and_outbound_referrals_are_exported_for_the_caller()
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var (inbound, _) = await data.Generate("InOutboundReferralController/generate-inbound-referrals",
+            "ReportFormat=CSV&ReportColumns=Name&ReportColumns=Referred_by&ReportColumns=Status&ColumnHeadings=Customer&ColumnHeadings=Referred by&ColumnHeadings=Status");
+        var (outbound, _) = await data.Generate("InOutboundReferralController/generate-outbound-referrals",
+            "ReportFormat=CSV&ReportColumns=Name&ReportColumns=Status&ColumnHeadings=Customer&ColumnHeadings=Status");
+
+        Assert.Equal(["Customer,Referred by,Status", "Casey Client,Kind Clinic,1"], ReportTestData.Lines(inbound));
+        Assert.Equal(["Customer,Status", "Casey Client,Pending"], ReportTestData.Lines(outbound));
+    }
+
+    [Theory]
+    [InlineData("NetworkRequestReport", "generate-network-request-report", "get-all-reports", "RequestType=Category&CategoryRequestColumns=Name&ColumnHeadings=Name")]
+    [InlineData("EntitiesReport", "generate-entities-Report", "get-all-reports", "EntityType=Individual&ReportColumns=Name&ColumnHeadings=Name")]
+    [InlineData("EntitiesReport", "generate-service-provider-Report", "get-all-reports?isLoadingServiceProvider=true&", "EntityType=Entity&ReportColumns=Name&ColumnHeadings=Name")]
+    [InlineData("InOutboundReferralController", "generate-inbound-referrals", "get-inbound-reports", "ReportColumns=Name&ColumnHeadings=Name")]
+    [InlineData("InOutboundReferralController", "generate-outbound-referrals", "get-outbound-reports", "ReportColumns=Name&ColumnHeadings=Name")]
+    public async Task Stored_reports_are_listed_renamed_and_deleted(string controller, string generate, string list, string query)
+    {
+        var data = await new ReportTestData(app).Create();
+        var (file, body) = await data.Generate($"{controller}/{generate}", "ReportFormat=PDF&" + query);
+        var id = (await data.Stored(body.GetProperty("title").GetString()!)).Id;
+        var newTitle = "Renamed-" + Guid.NewGuid().ToString("N");
+
+        var listed = await data.Client.GetStringAsync($"api/Reports/{controller}/{(list.Contains('?') ? list : list + "?")}pageNo=1&pageSize=10");
+        var renamed = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle });
+        var taken = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle + ".pdf" });
+        var unknown = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id = Guid.NewGuid(), title = "x" });
+
+        Assert.Contains(id.ToString(), listed);
+        Assert.Equal(HttpStatusCode.OK, renamed.StatusCode);
+        Assert.True(File.Exists(Path.Combine(ReportTestData.Storage, "tallano-public", newTitle + ".pdf")));
+        Assert.False(File.Exists(file));
+        Assert.Equal(HttpStatusCode.Conflict, taken.StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, unknown.StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
+    }
+}
