@@ -33,11 +33,14 @@ public class ReportTestData
         var category = await app.AddCategory(Admin);
         var entity = await app.AddUser(u => { u.FirstName = "Kind"; u.LastName = "Clinic"; u.Status = 1; });
         var link = await app.AddUserEntity(Admin, entity, category);
+        var provider = await app.AddUser(u => { u.FirstName = "Sole"; u.LastName = "Provider"; u.Status = 1; });
+        var providerLink = await app.AddUserEntity(Admin, provider, category, entityType: 2);
         var customer = await app.AddCustomer(Admin);
         await app.Db(async db =>
         {
             db.Specialties.AddRange(new Specialty { Name = "Speech", CategoryId = category.Id, UserId = Admin.Id }, new Specialty { Name = "Occupational", CategoryId = category.Id, UserId = Admin.Id });
             db.EntityAddresses.Add(new EntityAddress { UserEntityId = link.Id, AddressLine1 = "1 Main St", State = 1, County = 2, City = 3 });
+            db.EntityAddresses.Add(new EntityAddress { UserEntityId = providerLink.Id, AddressLine1 = "7 Elm St", State = 2, County = 1, City = 5 });
             db.InOutBounds.Add(new InOutBound { GroupId = Guid.NewGuid(), CustomerId = customer.Id, ReferById = Admin.Id, ReferToId = entity.Id, AssignToId = link.Id, Status = 3 });
             db.InOutBounds.Add(new InOutBound { GroupId = Guid.NewGuid(), CustomerId = customer.Id, ReferById = entity.Id, ReferToId = Admin.Id, Status = 1 });
             db.EntityRequests.Add(new EntityRequest

@@ -58,7 +58,9 @@ public class ReportsPartOneTests : IClassFixture<TestApp>
         var (csv, _) = await data.Generate("ServiceLocations/generate-service-locations",
             "ReportFormat=CSV&ReportColumns=City&ReportColumns=State&ReportColumns=County&ReportColumns=Location&ColumnHeadings=City&ColumnHeadings=State&ColumnHeadings=County&ColumnHeadings=Location");
 
-        Assert.Equal(["City,State,County,Location", "San Diego,California,San Diego County,1 Main St"], ReportTestData.Lines(csv));
+        var lines = ReportTestData.Lines(csv);
+        Assert.Equal("City,State,County,Location", lines[0]);
+        Assert.Equal(["Brooklyn,New York,Kings County,7 Elm St", "San Diego,California,San Diego County,1 Main St"], lines.Skip(1).Order());
     }
 
     [Fact]

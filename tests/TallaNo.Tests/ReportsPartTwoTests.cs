@@ -31,9 +31,6 @@ public class ReportsPartTwoTests : IClassFixture<TestApp>
         var data = await new ReportTestData(app).Create();
         const string columns = "ReportColumns=Name&ReportColumns=Category&ReportColumns=City&ReportColumns=State&ReportColumns=County" +
             "&ColumnHeadings=Name&ColumnHeadings=Category&ColumnHeadings=City&ColumnHeadings=State&ColumnHeadings=County";
-        var provider = await app.AddUser(u => { u.FirstName = "Sole"; u.LastName = "Provider"; u.Status = 1; });
-        var link = await app.AddUserEntity(data.Admin, provider, await app.Db(db => Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions.FirstAsync(db.Categories, c => c.TenantId == data.Admin.TenantId)), entityType: 2);
-        await app.Db(async db => { db.EntityAddresses.Add(new Models.DB.Users.EntityAddress { UserEntityId = link.Id, AddressLine1 = "7 Elm St", State = 2, County = 1, City = 5 }); await db.SaveChangesAsync(); });
 
         var (entities, _) = await data.Generate("EntitiesReport/generate-entities-Report", "ReportFormat=CSV&EntityType=Individual&" + columns);
         var (providers, _) = await data.Generate("EntitiesReport/generate-service-provider-Report", "ReportFormat=CSV&EntityType=Entity&" + columns);
