@@ -1,6 +1,6 @@
 namespace Models.Dto
 {
-    // Shapes the mapper registers that no job reads yet.
+    // Shapes the mapper registers or the contracts name that no job reads yet.
     public class SettingsDto { }
     public class OrganizationDto { }
     public class Me { }
@@ -8,4 +8,5 @@ namespace Models.Dto
     public class EmergencyContactDto { }
     public class CategoriesReferralDto { }
     public class SpecialtyReferralDto { }
+    public class UserListSimpleResponse { }
 }

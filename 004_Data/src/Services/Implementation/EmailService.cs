@@ -40,7 +40,7 @@ namespace Data.Services.Implementation
             // replacement and the subject is sent unchanged.
             if (!string.IsNullOrEmpty(language))
             {
-                (html, data.Subject) = localizationService.GetLocalizedEmailTemplate(html, data.Subject, language, data.Parameters);
+                (data.Subject, html) = localizationService.GetLocalizedEmailTemplate(html, data.Subject, language, data.Parameters);
             }
             else
             {

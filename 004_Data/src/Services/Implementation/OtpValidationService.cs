@@ -12,7 +12,7 @@ namespace Data.Services.Implementation
         }
         public async Task<OTPValidation> GetEntityOTP(string entityId)
         {
-            return await UnitOfWork.OTPValidation.Get(x => x.Data.Equals(entityId) && x.Type == (int)Utility.Constants.Constants.VerificationType.Entity);
+            return await UnitOfWork.OTPValidation.Get(x => x.Data.Equals(entityId) && x.Type == (int)Utility.Constants.OTPValidationTypes.UserEntity);
         }
         public async Task<bool> Delete(int id)
         {

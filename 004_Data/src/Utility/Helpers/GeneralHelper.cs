@@ -1,4 +1,4 @@
-using static Models.Utility.Constants;
+using Models.Utility.Constants;
 using System.Text;
 using System.Text.Json;
 using System;
@@ -70,7 +70,7 @@ namespace Data.Utility.Helpers
                 PreferredLanguage.Korean => "ko",
                 PreferredLanguage.Portuguese => "pt",
                 PreferredLanguage.Dutch => "nl",
-                PreferredLanguage.Haitian => "ht",
+                PreferredLanguage.HaitianCreole => "ht",
                 PreferredLanguage.Urdu => "ur",
                 PreferredLanguage.Hindi => "hi",
                 _ => throw new ArgumentException("Invalid language")

@@ -1,10 +1,5 @@
 namespace Data.Utility.Helpers
 {
-    public interface IImageConverter
-    {
-        Task<string> ConvertImageUrlToBase64(string imageUrl);
-    }
-
     public class ImageConverter : IImageConverter
     {
         private readonly HttpClient _httpClient;

@@ -1,0 +1,7 @@
+namespace Data.Services.Contract
+{
+    public interface IEmailTemplatesService
+    {
+        string LoadHtmlTemplate(string filePath);
+    }
+}
