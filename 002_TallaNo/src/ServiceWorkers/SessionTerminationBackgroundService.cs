@@ -77,8 +77,8 @@ namespace TallaNo.ServiceWorkers
                 using var scope = _serviceScopeFactory.CreateScope();
                 var dbContext = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
 
-                // Reset LastResetAt for all parent users
-                // Only parent users are reset since LastResetAt is stored at the parent level
+                // Reset LastSessionResetDate for all parent users
+                // Only parent users are reset since LastSessionResetDate is stored at the parent level
                 // Child users inherit their parent's reset status
                 var resetCount = await dbContext.Users
                     .Where(u => string.IsNullOrEmpty(u.ParentId) && u.LastSessionResetDate != null)

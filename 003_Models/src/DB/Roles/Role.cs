@@ -29,10 +29,7 @@ namespace Models.DB.Roles
     /// </summary>
     public class RoleAccess : BaseModel<int>
     {
-        /// <summary>
-        /// The ForeignKey attribute names "Roles", while the navigation below is named Role.
-        /// </summary>
-        [ForeignKey("Roles")]
+        [ForeignKey("Role")]
         public required string RoleId { get; set; }
         public Role? Role { get; set; }
         public required int AccessId { get; set; }

@@ -82,7 +82,7 @@ namespace Data.Services.Implementation
                 case DateField.ReferralDate: query = query.Where(x => x.InOutBounds != null && x.InOutBounds.All(x => x.ReferById == UserIdOrParentId && x.Created_at >= request.From && x.Created_at <= request.To)); break;
                 default: break;
             }
-            // Active means the customer has at least one in/out-bound entry. In_Active means it
+            // Referred means the customer has at least one in/out-bound entry. NotReferred means it
             // has none or the list is null. Any other status applies no activity filter.
             if (request.Status == Status.Referred) query = query.Where(x => x.InOutBounds != null && x.InOutBounds.Count > 0);
             if (request.Status == Status.NotReferred) query = query.Where(x => (x.InOutBounds == null || (x.InOutBounds != null && x.InOutBounds.Count == 0)));

@@ -95,8 +95,8 @@ namespace Data.Services.Implementation.Reports
             await _tableService.Get<InboundDto, InOutBound>(CustomFieldsTypes.Inbound, userId, table); ;
             var referralList = await query.OrderByDescending(x => x.Created_at).ToListAsync();
 
-            // A referral created more than 72 hours ago is shown as OverDue. This changes only the
-            // loaded entities before they are mapped, so the report's Status column shows OverDue.
+            // A referral created more than 72 hours ago is shown as Expired. This changes only the
+            // loaded entities before they are mapped, so the report's Status column shows Expired.
             // A referral exactly 72 hours old keeps its stored status.
             foreach (var referral in referralList.Where(x => x.Created_at.AddHours(72) < DateTime.UtcNow).ToArray())
             {
@@ -272,7 +272,7 @@ namespace Data.Services.Implementation.Reports
                     var _repo = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
                     // The report record is written through a DbContext from a new DI scope, which
                     // is a different instance from the request's context. Changes tracked in the
-                    // request's context, such as the OverDue statuses set above, are not saved by
+                    // request's context, such as the Expired statuses set above, are not saved by
                     // this call. A userId that is not a GUID is stored as Guid.Empty.
                     await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.InboundReferrals.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var temp) ? temp : Guid.Empty, _repo);
                 }
