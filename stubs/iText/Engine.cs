@@ -44,7 +44,13 @@ namespace iText.Layout.Engine
     internal class Flow
     {
         private const double LineSpacing = 1.2;
-        private static readonly XGraphics Measure = XGraphics.CreateMeasureContext(new XSize(2000, 2000), XGraphicsUnit.Point, XPageDirection.Downwards);
+        [ThreadStatic]
+        private static XGraphics? measure;
+
+        /// <summary>
+        /// Measures text; one a thread, as requests lay out reports side by side.
+        /// </summary>
+        private static XGraphics Measure => measure ??= XGraphics.CreateMeasureContext(new XSize(2000, 2000), XGraphicsUnit.Point, XPageDirection.Downwards);
         private readonly PdfDocument pdf;
         private readonly Rectangle pageSize;
         private float top = 36, right = 36, bottom = 36, left = 36;
