@@ -4,7 +4,6 @@ using Data.Services.Contract;
 using Data.Services.Contract.Reports;
 using Database;
 using Google.Apis.Storage.v1.Data;
-using iText.Kernel.Pdf;
 using MailKit.Security;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
