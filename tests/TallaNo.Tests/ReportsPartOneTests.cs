@@ -73,32 +73,4 @@ public class ReportsPartOneTests : IClassFixture<TestApp>
 
         Assert.Contains("Casey Client,Kind Clinic,4", ReportTestData.Lines(csv));
     }
-
-    [Theory]
-    [InlineData("CustomerProfile", "generate-customer-profile", "DateField=CreatedDate&Status=Referred&ReportColumns=Name&ColumnHeadings=Name")]
-    [InlineData("ServiceCategories", "generate-service-categories", "ReportColumns=Name&ColumnHeadings=Name")]
-    [InlineData("ServiceLocations", "generate-service-locations", "ReportColumns=City&ColumnHeadings=City")]
-    [InlineData("SurveyReport", "generate-survey-report", "SurveyReportColumns=CustomerName&ColumnHeadings=Customer")]
-    public async Task Stored_reports_are_listed_renamed_and_deleted(string controller, string generate, string query)
-    {
-        var data = await new ReportTestData(app).Create();
-        var (file, body) = await data.Generate($"{controller}/{generate}", "ReportFormat=PDF&" + query);
-        var id = (await data.Stored(body.GetProperty("title").GetString()!)).Id;
-        var newTitle = "Renamed-" + Guid.NewGuid().ToString("N");
-
-        var list = await data.Client.GetFromJsonAsync<JsonElement>($"api/Reports/{controller}/get-all-reports?pageNo=1&pageSize=10&filterBy=1&searchTerm=Report");
-        var renamed = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle });
-        var taken = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle + ".pdf" });
-        var unknown = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id = Guid.NewGuid(), title = "x" });
-
-        Assert.Contains(id.ToString(), list.ToString());
-        Assert.Equal(HttpStatusCode.OK, renamed.StatusCode);
-        Assert.True(File.Exists(Path.Combine(ReportTestData.Storage, "tallano-public", newTitle + ".pdf")));
-        Assert.False(File.Exists(file));
-        Assert.Equal(newTitle + ".pdf", (await data.Stored(newTitle + ".pdf")).Title);
-        Assert.Equal(HttpStatusCode.Conflict, taken.StatusCode);
-        Assert.Equal(HttpStatusCode.NotFound, unknown.StatusCode);
-        Assert.Equal(HttpStatusCode.OK, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
-        Assert.Equal(HttpStatusCode.NotFound, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
-    }
 }

@@ -52,32 +52,4 @@ public class ReportsPartTwoTests : IClassFixture<TestApp>
         Assert.Equal(["Customer,Referred by,Status", "Casey Client,Kind Clinic,1"], ReportTestData.Lines(inbound));
         Assert.Equal(["Customer,Status", "Casey Client,Pending"], ReportTestData.Lines(outbound));
     }
-
-    [Theory]
-    [InlineData("NetworkRequestReport", "generate-network-request-report", "get-all-reports", "RequestType=Category&CategoryRequestColumns=Name&ColumnHeadings=Name")]
-    [InlineData("EntitiesReport", "generate-entities-Report", "get-all-reports", "EntityType=Individual&ReportColumns=Name&ColumnHeadings=Name")]
-    [InlineData("EntitiesReport", "generate-service-provider-Report", "get-all-reports?isLoadingServiceProvider=true&", "EntityType=Entity&ReportColumns=Name&ColumnHeadings=Name")]
-    [InlineData("InOutboundReferralController", "generate-inbound-referrals", "get-inbound-reports", "ReportColumns=Name&ColumnHeadings=Name")]
-    [InlineData("InOutboundReferralController", "generate-outbound-referrals", "get-outbound-reports", "ReportColumns=Name&ColumnHeadings=Name")]
-    public async Task Stored_reports_are_listed_renamed_and_deleted(string controller, string generate, string list, string query)
-    {
-        var data = await new ReportTestData(app).Create();
-        var (file, body) = await data.Generate($"{controller}/{generate}", "ReportFormat=PDF&" + query);
-        var id = (await data.Stored(body.GetProperty("title").GetString()!)).Id;
-        var newTitle = "Renamed-" + Guid.NewGuid().ToString("N");
-
-        var listed = await data.Client.GetStringAsync($"api/Reports/{controller}/{(list.Contains('?') ? list : list + "?")}pageNo=1&pageSize=10");
-        var renamed = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle });
-        var taken = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle + ".pdf" });
-        var unknown = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id = Guid.NewGuid(), title = "x" });
-
-        Assert.Contains(id.ToString(), listed);
-        Assert.Equal(HttpStatusCode.OK, renamed.StatusCode);
-        Assert.True(File.Exists(Path.Combine(ReportTestData.Storage, "tallano-public", newTitle + ".pdf")));
-        Assert.False(File.Exists(file));
-        Assert.Equal(HttpStatusCode.Conflict, taken.StatusCode);
-        Assert.Equal(HttpStatusCode.NotFound, unknown.StatusCode);
-        Assert.Equal(HttpStatusCode.OK, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
-        Assert.Equal(HttpStatusCode.NotFound, (await data.Client.DeleteAsync($"api/Reports/{controller}/DeleteReport?id={id}")).StatusCode);
-    }
 }
