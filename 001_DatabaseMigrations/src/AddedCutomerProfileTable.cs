@@ -14,13 +14,6 @@ namespace Database.Migrations
         /// <inheritdoc />
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // This drop runs before Reports is created, and nothing copies rows across. Every
-            // existing dashboard report is deleted when Up runs. If the rows must survive, a copy
-            // into Reports has to be added between the CreateTable below and this drop, and the
-            // two steps reordered so the source still exists.
-            migrationBuilder.DropTable(
-                name: "DashboardReports");
-
             // Reports has the same six columns, types and nullability as the DashboardReports
             // table rebuilt in Down, so Up and Down are exact structural inverses. ReportBy has no
             // foreign key, so a reporter Guid is not checked against any other table, and deleting
@@ -45,6 +38,15 @@ namespace Database.Migrations
                     // default, so every insert must supply Id and Created_at itself.
                     table.PrimaryKey("PK_Reports", x => x.Id);
                 });
+
+            // The existing dashboard reports are copied into Reports before their table is
+            // dropped, so no report is lost when Up runs.
+            migrationBuilder.Sql(
+                "INSERT INTO [Reports] ([Id], [Reason], [Message], [Created_at], [Status], [ReportBy]) " +
+                "SELECT [Id], [Reason], [Message], [Created_at], [Status], [ReportBy] FROM [DashboardReports]");
+
+            migrationBuilder.DropTable(
+                name: "DashboardReports");
 
             // Each UpdateData targets one seeded row by primary key and rewrites only Created_at.
             // It issues an update filtered on that key. If the row is absent, for example deleted
@@ -234,9 +236,9 @@ namespace Database.Migrations
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
-            // Dropping Reports first mirrors Up and deletes every report stored since Up ran. Down
-            // restores the DashboardReports schema, but the table comes back empty. Reversal is
-            // complete for structure only, not for data.
+            // Dropping Reports first deletes every report stored since Up ran. Down restores the
+            // DashboardReports schema, but the table comes back empty. Reversal is complete for
+            // structure only, not for data.
             migrationBuilder.DropTable(
                 name: "Reports");
 
