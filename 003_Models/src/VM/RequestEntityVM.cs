@@ -25,6 +25,7 @@ namespace Models.VM
         public decimal? Longitude { get; set; }
         public int EntityType { get; set; }
         [Required(ErrorMessage = "Category is required")]
+        [Range(1, int.MaxValue, ErrorMessage = "Category is required")]
         public int CategoryId { get; set; }
         /// <summary>
         /// Required rejects a null array.
@@ -38,10 +39,13 @@ namespace Models.VM
         [Required(ErrorMessage = "Country code is required")]
         public required string CountryCode { get; set; }
         [Required(ErrorMessage = "City is required")]
+        [Range(1, int.MaxValue, ErrorMessage = "City is required")]
         public int City { get; set; }
         [Required(ErrorMessage = "State is required")]
+        [Range(1, int.MaxValue, ErrorMessage = "State is required")]
         public int State { get; set; }
         [Required(ErrorMessage = "County is required")]
+        [Range(1, int.MaxValue, ErrorMessage = "County is required")]
         public int County { get; set; }
         public string[] LinkEntitiesIds { get; set; }
 

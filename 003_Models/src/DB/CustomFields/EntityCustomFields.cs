@@ -12,10 +12,7 @@ namespace Models.DB.CustomFields
         public long CustomFieldsId { get; set; }
         public CustomFields? CustomFields { get; set; }
         public string? Value { get; set; }
-        /// <summary>
-        /// The attribute names UserEntity, but the navigation on this class is Entity, a User.
-        /// </summary>
-        [ForeignKey(nameof(UserEntity))]
+        [ForeignKey(nameof(Entity))]
         public required string EntityId { get; set; }
         public User? Entity { get; set; }
     }
