@@ -1,4 +1,6 @@
 using Microsoft.EntityFrameworkCore;
+using Models.DB;
+using Models.DB.Users;
 using Models.VM;
 using System.Net;
 using System.Net.Http.Json;
@@ -59,5 +61,27 @@ public class InactivityTimeoutTests : IClassFixture<TestApp>
 
         Assert.Equal(HttpStatusCode.BadRequest, (await CallApi(app.Client(app.Token(inside)))).StatusCode);
         Assert.Equal(HttpStatusCode.Unauthorized, (await CallApi(app.Client(app.Token(outside)))).StatusCode);
+    }
+
+    [Fact]
+    public async Task Request_of_a_user_whose_row_is_gone_runs_the_action_once_and_its_error_reaches_the_caller()
+    {
+        var owner = await app.AddUser();
+        var customer = await app.AddCustomer(owner);
+        var referId = await app.Db(async db =>
+        {
+            var refer = new InOutBound { CustomerId = customer.Id };
+            db.InOutBounds.Add(refer);
+            await db.SaveChangesAsync();
+            return refer.Id;
+        });
+        var client = app.Client(app.Token(new User { Id = Guid.NewGuid().ToString(), FirstName = "Gone" }));
+
+        // The appointment is saved, then the trail naming the missing user is refused by the database.
+        var response = await client.PostAsJsonAsync("api/appointment", new { referId, customerId = customer.Id, appointmentDateTime = DateTime.UtcNow });
+
+        Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+        Assert.Contains(nameof(DbUpdateException), await response.Content.ReadAsStringAsync());
+        Assert.Equal(1, await app.Db(db => db.Appointments.CountAsync(a => a.CustomerId == customer.Id)));
     }
 }

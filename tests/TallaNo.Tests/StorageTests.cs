@@ -32,14 +32,28 @@ public class StorageTests : IClassFixture<TestApp>
 
         Assert.Equal(HttpStatusCode.OK, response.StatusCode);
         Assert.Contains("Profile image upload successfully", await response.Content.ReadAsStringAsync());
-        Assert.True(File.Exists(Path.Combine(PublicBucket, "user_profile", first)));
+        Assert.True(File.Exists(Path.Combine(PublicBucket, "user_profile", user.Id, first)));
         var stored = await app.Db(db => db.Users.AsNoTracking().SingleAsync(u => u.Id == user.Id));
-        Assert.Equal("user_profile/" + first, stored.ProfileImagePath);
-        Assert.EndsWith("/tallano-public/user_profile/" + first, stored.ProfileImage);
+        Assert.Equal($"user_profile/{user.Id}/{first}", stored.ProfileImagePath);
+        Assert.EndsWith($"/tallano-public/user_profile/{user.Id}/{first}", stored.ProfileImage);
 
         Assert.Equal(HttpStatusCode.OK, (await client.PutAsync("api/profile/update-image", Photo(second))).StatusCode);
-        Assert.False(File.Exists(Path.Combine(PublicBucket, "user_profile", first)));
-        Assert.True(File.Exists(Path.Combine(PublicBucket, "user_profile", second)));
+        Assert.False(File.Exists(Path.Combine(PublicBucket, "user_profile", user.Id, first)));
+        Assert.True(File.Exists(Path.Combine(PublicBucket, "user_profile", user.Id, second)));
+    }
+
+    [Fact]
+    public async Task Two_users_uploading_the_same_file_name_keep_their_own_images()
+    {
+        var first = await app.AddUser();
+        var second = await app.AddUser();
+
+        Assert.Equal(HttpStatusCode.OK, (await app.Client(app.Token(first)).PutAsync("api/profile/update-image", Photo("me.png"))).StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await app.Client(app.Token(second)).PutAsync("api/profile/update-image", Photo("me.png"))).StatusCode);
+
+        var paths = await app.Db(db => db.Users.Where(u => u.Id == first.Id || u.Id == second.Id).Select(u => u.ProfileImagePath).ToListAsync());
+        Assert.Equal(2, paths.Distinct().Count());
+        Assert.All(paths, path => Assert.True(File.Exists(Path.Combine(PublicBucket, path!))));
     }
 
     [Fact]

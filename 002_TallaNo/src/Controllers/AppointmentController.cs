@@ -29,22 +29,22 @@ namespace TallaNo.Controllers
         [Route("")]
         public async Task<IActionResult> Add(AppointmentVM vm)
         {
+            var refer = await referService.Get(vm.ReferId);
+            InOutBoundDto? inOutBoundDto = refer;
+
+            if (inOutBoundDto == null)
+            {
+                return BadRequest(new ResponseModel
+                {
+                    StatusCode = 400,
+                    Errors = "Refer is not found"
+                });
+            }
+
             var res = await appointmentService.Add(vm);
 
             if (res)
             {
-                var refer = await referService.Get(vm.ReferId);
-                InOutBoundDto? inOutBoundDto = refer;
-
-                if (inOutBoundDto == null)
-                {
-                    return BadRequest(new ResponseModel
-                    {
-                        StatusCode = 400,
-                        Errors = "Refer is not found"
-                    });
-                }
-
                 var comments = $"Appointment confirmed for {inOutBoundDto?.Customer?.FirstName} {inOutBoundDto?.Customer?.LastName} on {vm.AppointmentDateTime.Date}, referred by {inOutBoundDto?.ReferBy?.FirstName} {inOutBoundDto?.ReferBy?.LastName}.";
 
                 await trailService.Add(new Trail

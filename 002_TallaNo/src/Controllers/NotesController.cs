@@ -70,7 +70,7 @@ namespace TallaNo.Controllers
         [Route("entity/{entityId}/{noteType}")]
         public async Task<IActionResult> Get([FromRoute] string entityId, [FromRoute] int noteType, int pageNo = 1, int pageSize = 5)
         {
-            if (Guid.Empty.Equals(entityId))
+            if (Guid.TryParse(entityId, out var entityGuid) && Guid.Empty.Equals(entityGuid))
             {
                 return BadRequest(new ResponseModel
                 {

@@ -297,8 +297,17 @@ public class ProfileController : BaseController
             await this.entityService.UpdateProfile(vm, user.Id);
         }
 
-        await this.userManager.UpdateAsync(user);
-
+        IdentityResult updateResult = await this.userManager.UpdateAsync(user);
+        if (!updateResult.Succeeded)
+        {
+            return this.BadRequest(
+                new ResponseModel
+                {
+                    StatusCode = 400,
+                    Title = ExceptionErrors.ProfileUpdateFailed,
+                    Errors = CustomValidationModelBinding.IdentityValidationModelBinding(updateResult)
+                });
+        }
 
 
         if (!string.IsNullOrEmpty(vm.CurrentPassword))
@@ -380,7 +389,7 @@ public class ProfileController : BaseController
 
             string googleFileUrl = string.Empty;
 
-             string googleFilePath = "user_profile/" + vm.Photo.FileName;
+             string googleFilePath = "user_profile/" + user.Id + "/" + Path.GetFileName(vm.Photo.FileName);
              dynamic data = await this.googleCloudStorageService.UploadPublicFileAsync(vm.Photo, googleFilePath);
              if (data.Status == 200)
              {
@@ -393,7 +402,7 @@ public class ProfileController : BaseController
         }
         catch (Exception exp)
         {
-            this.BadRequest(new ResponseModel
+            return this.BadRequest(new ResponseModel
             {
                 StatusCode = 400,
                 Errors = exp.Message
@@ -433,7 +442,7 @@ public class ProfileController : BaseController
         }
         catch (Exception exp)
         {
-            this.BadRequest(new ResponseModel
+            return this.BadRequest(new ResponseModel
             {
                 StatusCode = 400,
                 Errors = exp.Message

@@ -51,10 +51,11 @@ namespace TallaNo.Middlewares
                     var jwtService = scope.ServiceProvider.GetRequiredService<IJwtService>();
 
                     var claim = context.User.FindFirst(ClaimTypes.NameIdentifier);
+                    // Without a user to check, the request goes on below the try, so an error of a
+                    // later handler is not caught here and that handler runs once.
                     if (claim == null || string.IsNullOrEmpty(claim.Value))
                     {
-                        await _next(context);
-                        return;
+                        goto next;
                     }
 
                     var userId = claim.Value;
@@ -64,8 +65,7 @@ namespace TallaNo.Middlewares
 
                     if (user == null)
                     {
-                        await _next(context);
-                        return;
+                        goto next;
                     }
 
                     // Get parent ID - use parent's timeout settings for logout checks
@@ -131,6 +131,7 @@ namespace TallaNo.Middlewares
                 // If anything fails, just continue with the request
             }
 
+        next:
             await _next(context);
         }
     }
