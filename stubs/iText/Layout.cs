@@ -25,6 +25,11 @@ namespace iText.Layout
             flow = new Flow(pdf, pageSize);
         }
 
+        /// <summary>
+        /// Pages are kept open until Close in any case, which is what immediateFlush false asks for.
+        /// </summary>
+        public Document(PdfDocument pdf, PageSize pageSize, bool immediateFlush) : this(pdf, pageSize) { }
+
         public Document Add(IBlockElement element)
         {
             flow.Add(element);

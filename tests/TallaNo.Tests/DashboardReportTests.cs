@@ -139,6 +139,23 @@ public class DashboardReportTests : IClassFixture<TestApp>
     }
 
     [Fact]
+    public async Task Rename_of_a_report_made_in_one_format_moves_its_one_file()
+    {
+        var admin = await Account();
+        var client = app.Client(app.Token(admin));
+        await client.PostAsJsonAsync("api/report/GenerateReport", Request("csv"));
+        var report = await app.Db(db => db.Reports.SingleAsync(r => r.UserId == admin.Id));
+        var newTitle = "Month-" + Guid.NewGuid().ToString("N");
+
+        var renamed = await client.PutAsJsonAsync("api/report/UpdateReportName", new { id = report.Id, title = newTitle });
+
+        Assert.Equal(HttpStatusCode.OK, renamed.StatusCode);
+        Assert.True(File.Exists(Path.Combine(Storage, "tallano-public", newTitle + ".csv")));
+        Assert.False(File.Exists(Path.Combine(Storage, "tallano-private", newTitle + ".pdf")));
+        Assert.Equal($"https://storage.googleapis.com/tallano-public/{newTitle}.csv,", (await app.Db(db => db.Reports.SingleAsync(r => r.Id == report.Id))).URL);
+    }
+
+    [Fact]
     public async Task Delete_removes_the_record_and_an_unknown_id_answers_not_found()
     {
         var user = await app.AddUser();

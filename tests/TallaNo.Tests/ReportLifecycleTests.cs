@@ -28,7 +28,7 @@ public class ReportLifecycleTests : IClassFixture<TestApp>
 
         var listed = await data.Client.GetStringAsync($"api/Reports/{controller}/{(list.Contains('?') ? list : list + "?")}pageNo=1&pageSize=10");
         var renamed = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle });
-        var taken = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle + ".pdf" });
+        var taken = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id, title = newTitle });
         var unknown = await data.Client.PutAsJsonAsync($"api/Reports/{controller}/UpdateReportName", new { id = Guid.NewGuid(), title = "x" });
 
         Assert.Contains(id.ToString(), listed);

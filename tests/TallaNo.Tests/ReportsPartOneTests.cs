@@ -28,6 +28,17 @@ public class ReportsPartOneTests : IClassFixture<TestApp>
     }
 
     [Fact]
+    public async Task Customer_profiles_by_referral_date_take_the_customers_the_caller_referred_in_the_asked_column_order()
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var (csv, _) = await data.Generate("CustomerProfile/generate-customer-profile",
+            "DateField=ReferralDate&ReportFormat=CSV&ReportColumns=Email&ReportColumns=Name&ColumnHeadings=Email&ColumnHeadings=Name");
+
+        Assert.Equal(["Email,Name", "casey@client.example,Casey  Client"], ReportTestData.Lines(csv));
+    }
+
+    [Fact]
     public async Task Customer_profiles_answer_no_data_when_no_customer_matches()
     {
         var data = await new ReportTestData(app).Create();

@@ -52,4 +52,17 @@ public class ReportsPartTwoTests : IClassFixture<TestApp>
         Assert.Equal(["Customer,Referred by,Status", "Casey Client,Kind Clinic,1"], ReportTestData.Lines(inbound));
         Assert.Equal(["Customer,Status", "Casey Client,Pending"], ReportTestData.Lines(outbound));
     }
+
+    [Theory]
+    [InlineData("InOutboundReferralController/generate-inbound-referrals", "ReportColumns=Name&ColumnHeadings=Customer")]
+    [InlineData("InOutboundReferralController/generate-outbound-referrals", "ReportColumns=Name&ColumnHeadings=Customer")]
+    [InlineData("SurveyReport/generate-survey-report", "SurveyReportColumns=CustomerName&ColumnHeadings=Customer")]
+    public async Task Referrals_and_surveys_outside_the_range_are_left_out(string route, string columns)
+    {
+        var data = await new ReportTestData(app).Create();
+
+        var response = await data.Client.PatchAsync($"api/Reports/{route}?From=2001-01-01&To=2001-01-02&ReportFormat=CSV&{columns}", null);
+
+        Assert.Contains("No data found.", await response.Content.ReadAsStringAsync());
+    }
 }

@@ -7,5 +7,5 @@ namespace Data.Services.Contract;
 /// </summary>
 public interface ISurveyService
 {
-    Task<SearchPage<int>> GetCustomerSurveys(Guid? TenantId, SearchPage<int> search, string Timezone);
+    Task<SearchPage<int>> GetCustomerSurveys(Guid? TenantId, SearchPage<int> search, string Timezone, DateTime? From = null, DateTime? To = null);
 }

@@ -318,11 +318,13 @@ public class CsvReportGenerator : ICsvReportGenerator
         var csvBuilder = new StringBuilder();
         var allProps = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
-        // Column order follows the property order of T, not the order of reportColumns. Names in
-        // reportColumns that match no property are dropped silently, and matching ignores case.
+        // Column order follows the order of reportColumns, so each heading stands over its own
+        // column. Names in reportColumns that match no property are dropped silently, and
+        // matching ignores case.
         var filteredProps = (reportColumns == null || reportColumns.Count == 0)
             ? allProps
-            : allProps.Where(p => reportColumns.Contains(p.Name, StringComparer.OrdinalIgnoreCase)).ToArray();
+            : allProps.Where(p => reportColumns.Contains(p.Name, StringComparer.OrdinalIgnoreCase))
+                .OrderBy(p => reportColumns.FindIndex(c => string.Equals(c, p.Name, StringComparison.OrdinalIgnoreCase))).ToArray();
 
 
         if (filteredProps.Length == 0)
@@ -360,6 +362,13 @@ public class CsvReportGenerator : ICsvReportGenerator
             fileStream.Read(fileBytes, 0, (int)fileStream.Length);
         }
 
+        // Clean up the temporary file; its bytes are in memory, so a failed upload leaves
+        // nothing behind
+        if (File.Exists(filePath))
+        {
+            File.Delete(filePath);
+        }
+
         using (var memoryStream = new MemoryStream(fileBytes))
         {
             FormFile formFile1 = new FormFile(memoryStream, 0, memoryStream.Length, "file", fileName)
@@ -375,12 +384,6 @@ public class CsvReportGenerator : ICsvReportGenerator
             // string, an empty string is returned.
             if (data1.ContainsKey("Url"))
                 cloudPath = data1["Url"] as string ?? "";
-
-            // Clean up the temporary file
-            if (File.Exists(filePath))
-            {
-                File.Delete(filePath);
-            }
         }
         return cloudPath;
     }

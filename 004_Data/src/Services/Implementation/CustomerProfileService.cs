@@ -76,9 +76,9 @@ namespace Data.Services.Implementation
             {
                 case DateField.CreatedDate: query = query.Where(x => x.Created_at >= request.From && x.Created_at <= request.To); break;
                 case DateField.DateOfInquiry: query = query.Where(x => x.InquiryDate >= request.From && x.InquiryDate <= request.To); break;
-                // All() is true for an empty collection. A customer with a non-null but empty
-                // InOutBounds list therefore passes this date filter.
-                case DateField.ReferralDate: query = query.Where(x => x.InOutBounds != null && x.InOutBounds.All(x => x.ReferById == UserIdOrParentId && x.Created_at >= request.From && x.Created_at <= request.To)); break;
+                // A customer passes when at least one of its in/out-bound entries was referred by
+                // this user within the range.
+                case DateField.ReferralDate: query = query.Where(x => x.InOutBounds != null && x.InOutBounds.Any(x => x.ReferById == UserIdOrParentId && x.Created_at >= request.From && x.Created_at <= request.To)); break;
                 default: break;
             }
             // Referred means the customer has at least one in/out-bound entry. NotReferred means it
@@ -320,9 +320,9 @@ namespace Data.Services.Implementation
                 }
 
                 // Names are compared case-insensitively against every report in the table, not
-                // only this user's reports, and the requested title is compared before any
-                // extension is added.
-                var reportWithTitle = await _dbContext.Reports.Where(r => r.Title.ToLower() == updateReportDto.Title.ToLower()).FirstOrDefaultAsync();
+                // only this user's reports, and the requested title is compared with the
+                // extension it gets below.
+                var reportWithTitle = await _dbContext.Reports.Where(r => r.Title.ToLower() == (updateReportDto.Title + Path.GetExtension(report.URL)).ToLower()).FirstOrDefaultAsync();
                 if (reportWithTitle != null)
                 {
                     return new ResponseModel()

@@ -53,9 +53,12 @@ namespace Data.Services.Implementation
                 }
             }
 
-            // SendEmailAsync logs failures and returns false instead of throwing, so a failed send
-            // does not raise an exception here.
-            await SendEmailAsync(data.ReceiverEmail, data.Subject, html);
+            // SendEmailAsync logs failures and returns false instead of throwing; a failed send is
+            // raised here, so the caller does not take it for a delivered email.
+            if (!await SendEmailAsync(data.ReceiverEmail, data.Subject, html))
+            {
+                throw new Exception("The email could not be sent");
+            }
         }
 
         private async Task<string> GetTemplate(string serverPath, string templatePath)

@@ -202,9 +202,9 @@ namespace Data.Services.Implementation
                     }
                 }
 
-                // Rows are ordered on the already formatted CreatedAt strings, so they compare as
-                // text.
-                var entitiesDtoSorted = entitiesDto.OrderByDescending(x => x.Created_At).ToList();
+                // Rows are ordered on the formatted CreatedAt strings read back as dates, so they
+                // sort by time rather than as text.
+                var entitiesDtoSorted = entitiesDto.OrderByDescending(x => DateTime.ParseExact(x.Created_At, dateFormat + " " + timeFormat, null)).ToList();
 
                 var allEntities = entitiesDtoSorted.ToList();
 
@@ -485,7 +485,7 @@ namespace Data.Services.Implementation
 
                     if (entityAddress != null)
                     {
-                        entityDecrypted.AddressLine1 = entityAddress?.AddressLine1 ?? "hello";
+                        entityDecrypted.AddressLine1 = entityAddress?.AddressLine1 ?? string.Empty;
                         entityDecrypted.AddressLine2 = entityAddress?.AddressLine2;
                         entityDecrypted.Latitude = entityAddress?.Latitude;
                         entityDecrypted.Longitude = entityAddress?.Longitude;
@@ -791,7 +791,7 @@ namespace Data.Services.Implementation
                 else
                 {
                     // Check if title already exists in the database
-                    var existingRecord = await _context.Reports.Where(r => r.Title == updateReportDto.Title).FirstOrDefaultAsync();
+                    var existingRecord = await _context.Reports.Where(r => r.Title == updateReportDto.Title + Path.GetExtension(record.Title)).FirstOrDefaultAsync();
                     if (existingRecord != null)
                     {
                         return new ResponseModel

@@ -69,8 +69,9 @@ namespace Data.Services.Implementation
                 {
                     filePath = await csvReportGenerator.GenerateAndUploadCsvReport(reports, "", req.reportTypes, baseFileName + ".csv", true);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    return new ResponseModel { Title = baseFileName, StatusCode = 500, Errors = ex.Message };
                 }
                 generatedFiles.Add(new GeneratedFile { Name = baseFileName, Path = filePath, Type = "csv" });
 
@@ -88,8 +89,9 @@ namespace Data.Services.Implementation
                 {
                     savedFilePath = await pdfReportGenerator.GenerateAndUploadPdfReport(reports, "", req.reportTypes, baseFileName + ".pdf", UserId);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    return new ResponseModel { Title = baseFileName, StatusCode = 500, Errors = ex.Message };
                 }
                 generatedFiles.Add(new GeneratedFile { Name = baseFileName, Path = savedFilePath, Type = "pdf" });
 
@@ -108,8 +110,9 @@ namespace Data.Services.Implementation
 
                 isEmailSent = await SendReportGenerationEmail(Guid.TryParse(UserId, out Guid userGuid) ? userGuid : Guid.Empty, baseFileName, reportTypes, generatedAt);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                return new ResponseModel { Title = baseFileName, StatusCode = 500, Errors = ex.Message };
             }
 
             return new ResponseModel()
@@ -250,11 +253,17 @@ namespace Data.Services.Implementation
                 }
 
 
-                var res0 = await objectStorageService.RenameObject("", report.Title + ".pdf", updateReportDto.Title + ".pdf");
-                var res = await objectStorageService.RenameObject("", report.Title + ".csv", updateReportDto.Title + ".csv", true);
+                // URL holds "csv,pdf" with an empty part for a format the report was not made in;
+                // only the files that exist are renamed.
+                bool hasCsv = !report.URL.StartsWith(','), hasPdf = !report.URL.EndsWith(',');
+                var res0 = hasPdf ? await objectStorageService.RenameObject("", report.Title + ".pdf", updateReportDto.Title + ".pdf") : null;
+                var res = hasCsv ? await objectStorageService.RenameObject("", report.Title + ".csv", updateReportDto.Title + ".csv", true) : null;
 
-                if (res0?.StatusCode != 200 || res?.StatusCode != 200)
+                if ((hasPdf && res0?.StatusCode != 200) || (hasCsv && res?.StatusCode != 200))
                 {
+                    // A file already renamed goes back to its old name, so storage keeps matching the record.
+                    if (res0?.StatusCode == 200) await objectStorageService.RenameObject("", updateReportDto.Title + ".pdf", report.Title + ".pdf");
+                    if (res?.StatusCode == 200) await objectStorageService.RenameObject("", updateReportDto.Title + ".csv", report.Title + ".csv", true);
                     return new ResponseModel
                     {
                         Title = "Some Error Occured! please try again later!",
@@ -266,7 +275,7 @@ namespace Data.Services.Implementation
 
                 string pdfUrl = "";
                 IDictionary<string, object> pdfDict = (IDictionary<string, object>)res0;
-                if (pdfDict.ContainsKey("Url"))
+                if (pdfDict?.ContainsKey("Url") == true)
                 {
                     # region InternalStorageChanges
                     pdfUrl = pdfDict["Url"] as string ?? "";
@@ -275,7 +284,7 @@ namespace Data.Services.Implementation
                 }
                 string csvUrl = "";
                 IDictionary<string, object> csvDict = (IDictionary<string, object>)res;
-                if (csvDict.ContainsKey("Url"))
+                if (csvDict?.ContainsKey("Url") == true)
                 {
                     # region InternalStorageChanges
                     csvUrl = csvDict["Url"] as string ?? "";

@@ -465,7 +465,7 @@ namespace Data.Services.Implementation
 
                 // The title clash check runs over all reports, not just the caller's.
                 var oldReport = await _context.Reports
-                    .Where(o => o.Title == updateReportDto.Title)
+                    .Where(o => o.Title == updateReportDto.Title + Path.GetExtension(record.Title))
                     .FirstOrDefaultAsync();
 
                 if (oldReport != null)

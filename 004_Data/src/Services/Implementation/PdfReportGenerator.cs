@@ -150,7 +150,7 @@ namespace Data.Services.Implementation
                             AddAnalysisPair(table3, "Referral Completion Rate and Count", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.ServiceCompletedPercentage.ToString("N0") + "% & " + report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.ServiceCompletedCount.ToString("N0"));
                             AddAnalysisPair(table3, "Late Acceptance", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.LateAcceptance.ToString("N0") ?? "");
                             AddAnalysisPair(table3, "Provider Acceptance Rate", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.AcceptanceRate.ToString("N0") + "%");
-                            AddAnalysisPair(table3, "Escalated Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.EscalatedReferrals.ToString("N0") + "%");
+                            AddAnalysisPair(table3, "Escalated Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.EscalatedReferrals.ToString("N0") ?? "");
                             document.Add(table3);
                         }
                         //My Netwrok - Service Categories
@@ -279,7 +279,7 @@ namespace Data.Services.Implementation
             }
             catch (Exception)
             {
-                return "";
+                throw;
             }
             finally
             {
@@ -363,9 +363,11 @@ namespace Data.Services.Implementation
             if (data == null || !data.Any())
                 throw new ArgumentException("No data to export", nameof(data));
 
-            // Get properties that match our column names
+            // Get properties that match our column names, in the order the columns were asked for,
+            // so each heading stands over its own column
             var properties = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => reportColumns == null || reportColumns.Count == 0 || reportColumns.Contains(p.Name, StringComparer.OrdinalIgnoreCase))
+                .OrderBy(p => reportColumns?.FindIndex(c => string.Equals(c, p.Name, StringComparison.OrdinalIgnoreCase)) ?? 0)
                 .ToList();
 
             if (!properties.Any())
@@ -375,7 +377,9 @@ namespace Data.Services.Implementation
             using (var pdf = new PdfDocument(writer))
             {
                 // Create document with A4 landscape orientation for wider tables
-                var document = new Document(pdf, PageSize.A4.Rotate());
+                // Pages stay open until the document closes, so the page numbers below can still be
+                // drawn on every page.
+                var document = new Document(pdf, PageSize.A4.Rotate(), false);
 
                 // Add report header
                 var header = new Paragraph(reportName)

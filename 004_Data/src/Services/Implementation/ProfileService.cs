@@ -101,6 +101,7 @@ namespace Data.Services.Implementation
 
             var filePath = await fileService.Upload(vm.Photo, Path.Combine(serverPath, "uploads"));
             await attachmentService.Add(new Attachments { Path = filePath });
+            user.ProfileImage = filePath;
             return await UnitOfWork.SaveChangesAsync();
         }
 

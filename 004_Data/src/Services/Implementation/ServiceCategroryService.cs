@@ -383,7 +383,7 @@ namespace Data.Services.Implementation
                 }
 
                 // The title check runs across all stored reports, not only the caller's.
-                var existingReport = await this._context.Reports.Where(r => r.Title == updateReportDto.Title).FirstOrDefaultAsync();
+                var existingReport = await this._context.Reports.Where(r => r.Title == updateReportDto.Title + Path.GetExtension(report.Title)).FirstOrDefaultAsync();
 
                 if (existingReport != null)
                 {

@@ -395,7 +395,7 @@ namespace Data.Services.Implementation
 
                 // The title check spans every user's reports, not only this user's, so a name held
                 // by anyone else returns 409 and storage is left untouched.
-                if (await _context.Reports.Where(r => r.Title == updateReportDto.Title).FirstOrDefaultAsync() != null)
+                if (await _context.Reports.Where(r => r.Title == updateReportDto.Title + Path.GetExtension(report.Title)).FirstOrDefaultAsync() != null)
                 {
                     return new ResponseModel
                     {
@@ -405,7 +405,7 @@ namespace Data.Services.Implementation
                     };
                 }
 
-                // The new object name always gets ".pdf" appended, whatever the stored report's
+                // The new object name gets the stored title's extension, so the report keeps its
                 // type; the old object is found by the stored title, which already carries its
                 // extension.
                 var response = await _storageService.RenameObject("", report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);

@@ -63,8 +63,8 @@ namespace Data.Services.Implementation
                 string dateFormat = _jwtService.ExtractDateFormat();
                 string timeFormat = _jwtService.ExtractTimeFormat();
                 GeneratedFile generatedFiles = new GeneratedFile();
-                // From and To appear only in the file name, formatted with the user's date format.
-                // The survey query below is given an empty search term and no date range.
+                // From and To name the file, formatted with the user's date format, and bound the
+                // surveys the query below returns; its search term is empty.
                 string baseFileName = "CustomerSurvey_Report_" + request.From.ToString(dateFormat).Replace('/', '-') + "_" + request.To.ToString(dateFormat).Replace('/', '-');
                 int formatsDone = 0;
                 string tempFilePath = string.Empty;
@@ -72,7 +72,7 @@ namespace Data.Services.Implementation
                 var data = await _surveyService.GetCustomerSurveys(tenantId, new SearchPage<int>
                 {
                     SearchTerm = string.Empty
-                }, Timezone: timezone);
+                }, Timezone: timezone, From: request.From, To: request.To);
 
                 // The cast throws InvalidCastException unless data.Data is exactly a
                 // List<CustomerSurveyDto>. That exception is not caught here and propagates to the
@@ -330,7 +330,7 @@ namespace Data.Services.Implementation
                 // This title check is not limited to the current user; it matches any report in
                 // the table.
                 var nameExist = await _context.Reports
-                                    .Where(r => r.Title == updateReportDto.Title)
+                                    .Where(r => r.Title == updateReportDto.Title + Path.GetExtension(report.Title))
                                     .FirstOrDefaultAsync();
 
                 if (nameExist != null)
@@ -343,8 +343,8 @@ namespace Data.Services.Implementation
                     };
                 }
 
-                // The storage object is renamed to the new title with ".pdf" appended. The Title
-                // saved below keeps the name without that extension.
+                // The storage object is renamed to the new title with the stored title's extension,
+                // and the Title saved below carries the same extension.
                 var renameResponse = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
 
                 if (renameResponse?.StatusCode != 200)

@@ -19,13 +19,15 @@ namespace Data.Services.Implementation
         }
 
         /// <summary>
-        /// The customer surveys of the tenant (of every tenant without one), newest first, each with its answers;
+        /// The customer surveys of the tenant (of every tenant without one), made from From to To where given,
+        /// newest first, each with its answers;
         /// Data holds a List&lt;CustomerSurveyDto&gt;.
         /// </summary>
-        public async Task<SearchPage<int>> GetCustomerSurveys(Guid? TenantId, SearchPage<int> search, string Timezone)
+        public async Task<SearchPage<int>> GetCustomerSurveys(Guid? TenantId, SearchPage<int> search, string Timezone, DateTime? From = null, DateTime? To = null)
         {
             var format = jwtService.ExtractDateFormat() + " " + jwtService.ExtractTimeFormat();
-            var query = context.CustomerSurveys.Where(x => TenantId == null || x.TenantId == TenantId);
+            var query = context.CustomerSurveys.Where(x => (TenantId == null || x.TenantId == TenantId)
+                && (From == null || x.Created_at >= From) && (To == null || x.Created_at <= To));
             search.TotalCount = await query.CountAsync();
             var page = query
                 .Include(x => x.Customer)

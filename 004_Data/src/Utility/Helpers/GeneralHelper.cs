@@ -45,7 +45,7 @@ namespace Data.Utility.Helpers
         {
             try
             {
-                JsonDocument.Parse(json);
+                JsonDocument.Parse(json).Dispose();
                 return true;
             }
             catch

@@ -40,8 +40,9 @@ namespace Data.Utility.Helpers
             }
             else
             {
-                var owner = await manager.FindByNameAsync(roleName);
-                if (owner != null && owner.UserId == role.UserId && !string.Equals(await manager.GetRoleIdAsync(owner), await manager.GetRoleIdAsync(role)))
+                var normalizedName = manager.NormalizeKey(roleName);
+                var owner = manager.Roles.FirstOrDefault(r => r.NormalizedName == normalizedName && r.UserId == role.UserId);
+                if (owner != null && !string.Equals(await manager.GetRoleIdAsync(owner), await manager.GetRoleIdAsync(role)))
                 {
                     errors.Add(Describer.DuplicateRoleName(roleName));
                 }

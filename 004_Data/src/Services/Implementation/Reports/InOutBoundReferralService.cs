@@ -91,6 +91,7 @@ namespace Data.Services.Implementation.Reports
                 query = UnitOfWork.InOutBound.GetQueryable(x => x.Status != (int)BoundStatus.Cancelled && x.Status != (int)BoundStatus.Rejected
                 && x.ReferToId.Equals(userId)).Include(x => x.Customer).Include(x => x.ReferBy).Include(x => x.ReferTo).AsQueryable();
             }
+            query = query.Where(x => x.Created_at >= request.From && x.Created_at <= request.To);
 
             await _tableService.Get<InboundDto, InOutBound>(CustomFieldsTypes.Inbound, userId, table); ;
             var referralList = await query.OrderByDescending(x => x.Created_at).ToListAsync();
@@ -320,9 +321,9 @@ namespace Data.Services.Implementation.Reports
             List<Guid> clientIds = clientList.Select(x => x.Id).ToList();
 
             int[] outboundExcludeStatuses = { 4, 5 };
-            // Only referrals sent by this user whose status is not in outboundExcludeStatuses are
-            // included.
-            IQueryable<InOutBound> query = UnitOfWork.InOutBound.GetQueryable(x => !outboundExcludeStatuses.Contains(x.Status) && x.ReferById.Equals(userId))
+            // Only referrals sent by this user within the range whose status is not in
+            // outboundExcludeStatuses are included.
+            IQueryable<InOutBound> query = UnitOfWork.InOutBound.GetQueryable(x => !outboundExcludeStatuses.Contains(x.Status) && x.ReferById.Equals(userId) && x.Created_at >= request.From && x.Created_at <= request.To)
                                                                 .Include(x => x.Customer).Include(x => x.ReferBy).Include(x => x.ReferTo).AsQueryable().Where(x => clientIds.Contains(x.CustomerId));
             await _tableService.Get<OutboundDto, InOutBound>(CustomFieldsTypes.Outbound, userId, table);
             var referralList = await query.ToListAsync();
@@ -521,9 +522,9 @@ namespace Data.Services.Implementation.Reports
             }
             catch (Exception ex)
             {
+                throw;
             }
-            // Exceptions while saving are swallowed, so failure shows only as false, meaning no
-            // rows were written.
+            // A failed save reaches the caller as its exception; false means no rows were written.
             return res == 0 ? false : true;
         }
 
@@ -623,7 +624,7 @@ namespace Data.Services.Implementation.Reports
                 }
                 // Duplicate titles are checked across every user's reports, not just this user's.
                 // Renaming a report to its current title also matches and returns 409.
-                var dupReport = await _context.Reports.Where(r => r.Title == updateReportDto.Title).FirstOrDefaultAsync();
+                var dupReport = await _context.Reports.Where(r => r.Title == updateReportDto.Title + Path.GetExtension(report.Title)).FirstOrDefaultAsync();
                 if (dupReport != null)
                 {
                     return new ResponseModel()
@@ -634,7 +635,7 @@ namespace Data.Services.Implementation.Reports
                     };
                 }
                 // The storage object is looked up by the stored Title and renamed to the new title
-                // plus ".pdf". This happens whatever type the report was generated as.
+                // with the stored title's extension, so the report keeps its file type.
                 var newLocation = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
 
                 if (newLocation == null || newLocation.StatusCode != 200)
