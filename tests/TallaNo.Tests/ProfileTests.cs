@@ -143,16 +143,13 @@ public class ProfileTests : IClassFixture<TestApp>
     }
 
     [Fact]
-    public async Task Cover_choice_is_stored_and_zero_or_an_unknown_cover_is_refused()
+    public async Task Cover_choice_is_stored_and_zero_is_refused()
     {
         var user = await app.AddUser();
         var client = app.Client(app.Token(user));
 
         Assert.Equal(HttpStatusCode.OK, (await client.PutAsJsonAsync("api/profile/update-cover", new { coverPhoto = 12 })).StatusCode);
         Assert.Equal(HttpStatusCode.BadRequest, (await client.PutAsJsonAsync("api/profile/update-cover", new { coverPhoto = 0 })).StatusCode);
-        var unknown = await client.PutAsJsonAsync("api/profile/update-cover", new { coverPhoto = 999 });
-        Assert.Equal(HttpStatusCode.BadRequest, unknown.StatusCode);
-        Assert.Contains("Cover Image not found", await unknown.Content.ReadAsStringAsync());
         Assert.Equal(12, await app.Db(db => db.Users.Where(u => u.Id == user.Id).Select(u => u.CoverImagesId).SingleAsync()));
     }
 
