@@ -5,12 +5,12 @@ using Models.DB.Roles;
 namespace Data.Utility.Helpers
 {
     /// <summary>
-    /// Configures the custom ApplicationRole entity.
+    /// Configures the custom Role entity.
     /// </summary>
     public class ApplicationRoleConfiguration : IEntityTypeConfiguration<Role>
     {
         /// <summary>
-        /// Configures the ApplicationRole entity.
+        /// Configures the Role entity.
         /// </summary>
         /// <param name="builder">The entity type builder.</param>
         public void Configure(EntityTypeBuilder<Role> builder)
