@@ -4,4 +4,4 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/services.sh
 export STORAGE_EMULATOR_HOST=http://127.0.0.1:4443
-exec dotnet run --project 002_TallaNo/TallaNo.csproj --urls http://127.0.0.1:5000
+exec dotnet run --project TallaNo/TallaNo.csproj --urls http://127.0.0.1:5000
