@@ -18,7 +18,7 @@ namespace TallaNo.Controllers
         }
 
         [HttpPatch("generate-customer-profile")]
-        public async Task<ActionResult<ResponseModel>> GenerateCustolmerProfile([FromQuery] CustomerProfileVM request)
+        public async Task<ActionResult<ResponseModel>> GenerateCustomerProfile([FromQuery] CustomerProfileVM request)
         {
             try
             {
@@ -42,7 +42,7 @@ namespace TallaNo.Controllers
         {
             // The listing is narrowed to this report type by its display name, so the name on
             // ReportTypes.CustomerProfiles must match what the service stores.
-            var serviceResp = await _customerProfileService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.CustomerProfiles.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _customerProfileService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, ReportTypes.CustomerProfiles.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
         [HttpPut("UpdateReportName")]
@@ -50,14 +50,14 @@ namespace TallaNo.Controllers
         {
             // Rename and delete pass Guid.Empty when UserId does not parse; ownership checks
             // happen in the service.
-            var serviceResp = await _customerProfileService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _customerProfileService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpDelete("DeleteReport")]
         public async Task<IActionResult> DeleteReport([FromQuery] Guid id)
         {
-            var serviceResp = await _customerProfileService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _customerProfileService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
     }

@@ -18,7 +18,7 @@ namespace TallaNo.Controllers
         }
 
         [HttpPatch("generate-entities-Report")]
-        public async Task<ActionResult<ResponseModel>> GenerateCustolmerProfile([FromQuery] EntityReportVM request)
+        public async Task<ActionResult<ResponseModel>> GenerateEntitiesReport([FromQuery] EntityReportVM request)
         {
             try
             {
@@ -67,20 +67,20 @@ namespace TallaNo.Controllers
             ReportTypes reportTypes = isLoadingServiceProvider ? ReportTypes.ServiceProvider : ReportTypes.Entities;
             // The chosen type's display name must match the stored report type for rows to be
             // returned.
-            var serviceResp = await _entityReportService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, reportTypes.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _entityReportService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, reportTypes.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
         [HttpPut("UpdateReportName")]
         public async Task<IActionResult> UpdateReportName(UpdateReportDto updateReportDto)
         {
-            var serviceResp = await _entityReportService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _entityReportService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpDelete("DeleteReport")]
         public async Task<IActionResult> DeleteReport([FromQuery] Guid id)
         {
-            var serviceResp = await _entityReportService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _entityReportService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
     }

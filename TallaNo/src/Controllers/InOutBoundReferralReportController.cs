@@ -66,14 +66,14 @@ namespace TallaNo.Controllers
         {
             // Inbound and outbound reports share one service listing method and are told apart
             // only by the report-type display name.
-            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.InboundReferrals.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, ReportTypes.InboundReferrals.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpGet("get-outbound-reports")]
         public async Task<object> GetAllOutBoundReports(int pageNo = 1, int pageSize = 10, int filterBy = 0, string searchTerm = "")
         {
-            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.OutboundReferrals.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _inOutboundReferralService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, ReportTypes.OutboundReferrals.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
@@ -82,7 +82,7 @@ namespace TallaNo.Controllers
         {
             // Rename and delete are shared by inbound and outbound reports, so they act on a
             // report id regardless of direction.
-            var serviceResp = await _inOutboundReferralService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _inOutboundReferralService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
@@ -90,7 +90,7 @@ namespace TallaNo.Controllers
         public async Task<IActionResult> DeleteReport([FromQuery] Guid id)
         {
             // An unparseable UserId is sent as Guid.Empty rather than rejected here.
-            var serviceResp = await _inOutboundReferralService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _inOutboundReferralService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
     }

@@ -18,9 +18,9 @@ namespace TallaNo.Controllers
     public class KPIController : BaseController
     {
         private readonly IKPIService _kPIService;
-        public KPIController(IKPIService _reportService)
+        public KPIController(IKPIService kPIService)
         {
-            _kPIService = _reportService;
+            _kPIService = kPIService;
         }
 
         [HttpPost("GenerateReport")]
@@ -28,9 +28,9 @@ namespace TallaNo.Controllers
             // The user id is read from the NameIdentifier claim here, separately from the UserId
             // property that is also passed to the service.
             var claimsIdentity = HttpContext.User.Identity as ClaimsIdentity;
-            var _userId = GetUserIdFromClaimsIdentity(claimsIdentity);
+            var userId = GetUserIdFromClaimsIdentity(claimsIdentity);
 
-            var serviceResp = await _kPIService.GenerateReport(req, _userId, UserId, UserIdOrParentId, AdminId, TenantId);
+            var serviceResp = await _kPIService.GenerateReport(req, userId, UserId, UserIdOrParentId, AdminId, TenantId);
             var result = serviceResp as ResponseModel;
             // Success depends only on the service payload being a ReportGenerationData with at
             // least one format produced; any other outcome, including a failed service call,
@@ -56,21 +56,21 @@ namespace TallaNo.Controllers
         {
             // An unparseable UserId becomes Guid.Empty instead of failing, so the service receives
             // the empty id and decides what it matches.
-            var serviceResp = await _kPIService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _kPIService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpPut("UpdateReportName")]
         public async Task<IActionResult> UpdateReportName(UpdateReportDto updateReportDto)
         {
-            var serviceResp = await _kPIService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _kPIService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpDelete("DeleteReport")]
         public async Task<IActionResult> DeleteReport([FromQuery] Guid id)
         {
-            var serviceResp = await _kPIService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _kPIService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 

@@ -50,20 +50,20 @@ namespace TallaNo.Controllers
         [HttpGet("get-all-reports")]
         public async Task<object> GetAllReports(int pageNo = 1, int pageSize = 10, int filterBy = 0, string searchTerm = "")
         {
-            var serviceResp = await _networkRequestService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.NetworkRequests.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _networkRequestService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, ReportTypes.NetworkRequests.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
         [HttpPut("UpdateReportName")]
         public async Task<IActionResult> UpdateReportName(Models.Dto.Dashboard.UpdateReportDto updateReportDto)
         {
-            var serviceResp = await _networkRequestService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _networkRequestService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpDelete("DeleteReport")]
         public async Task<IActionResult> DeleteReport([FromQuery] Guid id)
         {
-            var serviceResp = await _networkRequestService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _networkRequestService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
     }

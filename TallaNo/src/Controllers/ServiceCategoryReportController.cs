@@ -44,14 +44,14 @@ namespace TallaNo.Controllers
         {
             // This controller uses the Report_Types enum, not ReportTypes; the display name must
             // match the type saved with the report.
-            var serviceResp = await _serviceCategoryService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, Report_Types.ServiceCategories.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _serviceCategoryService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, Report_Types.ServiceCategories.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpPut("UpdateReportName")]
         public async Task<IActionResult> UpdateReportName(Models.Dto.Dashboard.UpdateReportDto updateReportDto)
         {
-            var serviceResp = await _serviceCategoryService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _serviceCategoryService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
@@ -60,7 +60,7 @@ namespace TallaNo.Controllers
         {
             // Deletion forwards Guid.Empty when UserId does not parse, leaving the service to
             // reject or match it.
-            var serviceResp = await _serviceCategoryService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _serviceCategoryService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
     }

@@ -28,8 +28,8 @@ namespace TallaNo.Controllers
                 // The states list address is the configured ApiBaseUrl with "StatesList.json"
                 // appended directly, so ApiBaseUrl must end with a slash; if the key is missing
                 // only the file name is passed.
-                string stateAPi = _configuration["ApiBaseUrl"] + "StatesList.json";
-                var res = await _serviceLocationService.GenerateReport(request, AdminId, UserId, stateAPi);
+                string stateApi = _configuration["ApiBaseUrl"] + "StatesList.json";
+                var res = await _serviceLocationService.GenerateReport(request, AdminId, UserId, stateApi);
                 return res;
             }
             catch(Exception ex)
@@ -48,7 +48,7 @@ namespace TallaNo.Controllers
         {
             // Listing uses the Report_Types enum's display name to select service-location
             // reports.
-            var serviceResp = await _serviceLocationService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, Report_Types.ServiceLocations.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _serviceLocationService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, Report_Types.ServiceLocations.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
@@ -57,14 +57,14 @@ namespace TallaNo.Controllers
         {
             // Renaming sends Guid.Empty when UserId fails to parse, so the caller's ownership is
             // decided by the service.
-            var serviceResp = await _serviceLocationService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _serviceLocationService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
         [HttpDelete("DeleteReport")]
         public async Task<IActionResult> DeleteReport([FromQuery] Guid id)
         {
-            var serviceResp = await _serviceLocationService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _serviceLocationService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
     }

@@ -18,7 +18,7 @@ namespace TallaNo.Controllers
         }
 
         [HttpPatch("generate-survey-report")]
-        public async Task<ActionResult<ResponseModel>> GenerateCustolmerProfile([FromQuery] SurveyReportVM request)
+        public async Task<ActionResult<ResponseModel>> GenerateSurveyReport([FromQuery] SurveyReportVM request)
         {
             try
             {
@@ -43,13 +43,13 @@ namespace TallaNo.Controllers
         {
             // Listing is filtered by the Survey_Report display name, which must match the stored
             // report type.
-            var serviceResp = await _surveyReportService.GetAllReports(Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty, ReportTypes.Survey.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
+            var serviceResp = await _surveyReportService.GetAllReports(Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty, ReportTypes.Survey.GetDisplayName(), pageNo, pageSize, filterBy, searchTerm);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
         [HttpPut("UpdateReportName")]
         public async Task<IActionResult> UpdateReportName(Models.Dto.Dashboard.UpdateReportDto updateReportDto)
         {
-            var serviceResp = await _surveyReportService.UpdateReportName(updateReportDto, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _surveyReportService.UpdateReportName(updateReportDto, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
 
@@ -58,7 +58,7 @@ namespace TallaNo.Controllers
         {
             // Guid.Empty is forwarded when UserId does not parse; the service decides whether that
             // matches any report.
-            var serviceResp = await _surveyReportService.DeleteReport(id, Guid.TryParse((string?)UserId, out Guid _userID) ? _userID : Guid.Empty);
+            var serviceResp = await _surveyReportService.DeleteReport(id, Guid.TryParse(UserId, out Guid userId) ? userId : Guid.Empty);
             return StatusCode(serviceResp.StatusCode, serviceResp);
         }
     }
