@@ -217,7 +217,6 @@ namespace TallaNo
                 // member. Only this direction is registered.
                 cfg.CreateMap<RoleAccess, RoleAccessDto>()
                          .ForMember(dest => dest.Name, opt => opt.MapFrom<RoleAccessNameResolver>());
-                ;
 
                 // One-way, unlike the AddMap pair for EntityAddress to UserAddressVM.
                 cfg.CreateMap<EntityAddress, EntityAddressDto>();

@@ -29,8 +29,7 @@ namespace TallaNo.Controllers
         [Route("")]
         public async Task<IActionResult> Add(AppointmentVM vm)
         {
-            var refer = await referService.Get(vm.ReferId);
-            InOutBoundDto? inOutBoundDto = refer;
+            InOutBoundDto? inOutBoundDto = await referService.Get(vm.ReferId);
 
             if (inOutBoundDto == null)
             {
@@ -57,7 +56,7 @@ namespace TallaNo.Controllers
                     Type = (int)Data.Utility.Constants.TrailTypes.Appointment,
                     Date = vm.AppointmentDateTime,
                     ReferById = inOutBoundDto.ReferById,
-                    Status = 14
+                    Status = (int)Data.Utility.Constants.TrailStatus.ReferralAppointment
                 });
 
             }

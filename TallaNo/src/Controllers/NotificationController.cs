@@ -74,7 +74,7 @@ namespace TallaNo.Controllers
         {
 
             // The result is not inspected, so the response is always 200.
-            var result = await notificationService.MarkAllAsRead(UserIdOrParentId);
+            await notificationService.MarkAllAsRead(UserIdOrParentId);
             return Ok(new ResponseModel
             {
                 StatusCode = 200,

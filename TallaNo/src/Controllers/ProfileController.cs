@@ -76,13 +76,13 @@ public class ProfileController : BaseController
     [Route("")]
     public async Task<IActionResult> Get()
     {
-        User? user = (await this.authService.GetUser(this.UserId))!;
+        User? user = await this.authService.GetUser(this.UserId);
         if (user == null)
         {
             return this.BadRequest(ExceptionErrors.UserNotFound);
         }
 
-        string role = User.FindFirst("http://schemas.microsoft.com/ws/2008/06/identity/claims/role")?.Value ?? "";
+        string role = RoleName;
 
         var profile = new ProfileVM
         {
@@ -278,7 +278,7 @@ public class ProfileController : BaseController
                 }
 
                 tenant.Industry = vm.OrganizationIndustry;
-        tenant.CustomOrganizationIndustry = vm.CustomOrganizationIndustry;
+                tenant.CustomOrganizationIndustry = vm.CustomOrganizationIndustry;
                 tenant.NumberOfEmployees = vm.OrganizationNoOfEmployees;
                 tenant.NumberOfUsers = vm.OrganizationNoOfExpectedUsers;
                 tenant.City = vm.OrganizationCity;

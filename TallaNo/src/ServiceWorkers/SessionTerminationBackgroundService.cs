@@ -72,8 +72,6 @@ namespace TallaNo.ServiceWorkers
                 _isProcessing = true;
                 _logger.LogInformation("Starting global session termination at midnight UTC: {Now}", now);
 
-                var resetUtcDate = now;
-
                 using var scope = _serviceScopeFactory.CreateScope();
                 var dbContext = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
 
@@ -82,12 +80,12 @@ namespace TallaNo.ServiceWorkers
                 // Child users inherit their parent's reset status
                 var resetCount = await dbContext.Users
                     .Where(u => string.IsNullOrEmpty(u.ParentId) && u.LastSessionResetDate != null)
-                    .ExecuteUpdateAsync(setters => setters.SetProperty(u => u.LastSessionResetDate, resetUtcDate));
+                    .ExecuteUpdateAsync(setters => setters.SetProperty(u => u.LastSessionResetDate, now));
 
                 _logger.LogInformation(
                     "Terminated sessions at midnight UTC for {ParentCount} parent users (reset at {ResetUtcDate}).",
                     resetCount,
-                    resetUtcDate);
+                    now);
             }
             catch (Exception ex)
             {
