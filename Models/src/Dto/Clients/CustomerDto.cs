@@ -71,7 +71,7 @@ namespace Models.Dto.Clients
         public bool IsReferred { get; set; }
         public string? CreatedById { get; set; }
         public UserMinimalDetails? CreatedBy { get; set; }
-    };
+    }
     /// <summary>
     /// Satisfaction figures are doubles and likelihood figures are decimals, so rounding and
     /// serialization differ between them.
