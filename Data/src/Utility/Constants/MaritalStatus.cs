@@ -1,6 +1,6 @@
 namespace Data.Utility.Constants
 {
-    public enum MartialStatus
+    public enum MaritalStatus
     {
         /// <summary>
         /// Stored as integers.

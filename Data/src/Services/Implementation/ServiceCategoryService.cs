@@ -27,7 +27,7 @@ namespace Data.Services.Implementation
     /// Generates, lists, renames and deletes service-category reports. Every read, rename and
     /// delete is limited to reports whose UserId matches the caller.
     /// </summary>
-    public class ServiceCategroryService : BaseService, IServiceCategoryService, IReportsBaseService
+    public class ServiceCategoryService : BaseService, IServiceCategoryService, IReportsBaseService
     {
         private readonly ApplicationDbContext _context;
         private readonly IGoogleCloudStorageService _objectStorageService;
@@ -36,7 +36,7 @@ namespace Data.Services.Implementation
         private readonly IPdfReportGenerator _pdfReportGenerator;
         private readonly IServiceProvider _serviceProvider;
 
-        public ServiceCategroryService(
+        public ServiceCategoryService(
             ApplicationDbContext _context,
             IUnitOfWork unitOfWork,
             ICustomerService customerService,
