@@ -102,9 +102,7 @@ namespace Data.Services.Implementation
             //Adding record to database
             try
             {
-                string fileName = baseFileName;
-
-                await AddDashboardReportRecord(filePath + ',' + savedFilePath, req.reportTypes, fileName, Guid.TryParse(UserId, out Guid user) ? user : Guid.Empty);
+                await AddDashboardReportRecord(filePath + ',' + savedFilePath, req.reportTypes, baseFileName, Guid.TryParse(UserId, out Guid user) ? user : Guid.Empty);
                 string generatedAt = reports.FirstOrDefault()?.GeneratedAt ?? DateTime.UtcNow.ToString();
                 List<string> reportTypes = req.reportTypes.Select(r => r.ToString()).ToList();
 
@@ -256,14 +254,14 @@ namespace Data.Services.Implementation
                 // URL holds "csv,pdf" with an empty part for a format the report was not made in;
                 // only the files that exist are renamed.
                 bool hasCsv = !report.URL.StartsWith(','), hasPdf = !report.URL.EndsWith(',');
-                var res0 = hasPdf ? await objectStorageService.RenameObject("", report.Title + ".pdf", updateReportDto.Title + ".pdf") : null;
-                var res = hasCsv ? await objectStorageService.RenameObject("", report.Title + ".csv", updateReportDto.Title + ".csv", true) : null;
+                var pdfRename = hasPdf ? await objectStorageService.RenameObject("", report.Title + ".pdf", updateReportDto.Title + ".pdf") : null;
+                var csvRename = hasCsv ? await objectStorageService.RenameObject("", report.Title + ".csv", updateReportDto.Title + ".csv", true) : null;
 
-                if ((hasPdf && res0?.StatusCode != 200) || (hasCsv && res?.StatusCode != 200))
+                if ((hasPdf && pdfRename?.StatusCode != 200) || (hasCsv && csvRename?.StatusCode != 200))
                 {
                     // A file already renamed goes back to its old name, so storage keeps matching the record.
-                    if (res0?.StatusCode == 200) await objectStorageService.RenameObject("", updateReportDto.Title + ".pdf", report.Title + ".pdf");
-                    if (res?.StatusCode == 200) await objectStorageService.RenameObject("", updateReportDto.Title + ".csv", report.Title + ".csv", true);
+                    if (pdfRename?.StatusCode == 200) await objectStorageService.RenameObject("", updateReportDto.Title + ".pdf", report.Title + ".pdf");
+                    if (csvRename?.StatusCode == 200) await objectStorageService.RenameObject("", updateReportDto.Title + ".csv", report.Title + ".csv", true);
                     return new ResponseModel
                     {
                         Title = "Some Error Occured! please try again later!",
@@ -274,29 +272,23 @@ namespace Data.Services.Implementation
 
 
                 string pdfUrl = "";
-                IDictionary<string, object> pdfDict = (IDictionary<string, object>)res0;
+                IDictionary<string, object> pdfDict = (IDictionary<string, object>)pdfRename;
                 if (pdfDict?.ContainsKey("Url") == true)
                 {
-                    # region InternalStorageChanges
                     pdfUrl = pdfDict["Url"] as string ?? "";
-
-                    #endregion
                 }
                 string csvUrl = "";
-                IDictionary<string, object> csvDict = (IDictionary<string, object>)res;
+                IDictionary<string, object> csvDict = (IDictionary<string, object>)csvRename;
                 if (csvDict?.ContainsKey("Url") == true)
                 {
-                    # region InternalStorageChanges
                     csvUrl = csvDict["Url"] as string ?? "";
-
-                    #endregion
                 }
                 report.Title = updateReportDto.Title;
                 report.URL = $"{csvUrl},{pdfUrl}";
 
                 await context.SaveChangesAsync();
 
-                var res1 = new
+                var updatedReport = new
                 {
                     report.Id,
                     report.Title,
@@ -309,7 +301,7 @@ namespace Data.Services.Implementation
 
                 return new ResponseModel
                 {
-                    Data = res1,
+                    Data = updatedReport,
                     Title = "Report Name updated Successfully!",
                     StatusCode = 200
                 };
