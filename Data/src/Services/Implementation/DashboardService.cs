@@ -44,10 +44,10 @@ namespace Data.Services.Implementation
         /// </summary>
         public void Get(string userId)
         {
-            var test = _entityService.Count(userId);
-            var test2 = _customerService.Count(userId);
-            var test3 = iOBoundService.CountOutBound(userId);
-            var test4 = iOBoundService.CountInBound(userId);
+            _entityService.Count(userId);
+            _customerService.Count(userId);
+            iOBoundService.CountOutBound(userId);
+            iOBoundService.CountInBound(userId);
         }
 
         public async Task<DashboardKPIsDto> DashboardKPIs(string UserIdOrParentId, string AdminId,Guid TenantId, string? UserId, string type = "", DateTime? from = null, DateTime? to = null)

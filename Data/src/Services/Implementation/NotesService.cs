@@ -64,7 +64,7 @@ namespace Data.Services.Implementation
                 .ToListAsync();
 
             search.TotalCount = query.Count();
-            search.TotalPages = (int)Math.Ceiling((double)search.TotalCount / (double)search.PageSize);
+            search.TotalPages = (int)Math.Ceiling(search.TotalCount / (double)search.PageSize);
             search.HasNext = search.CurrentPage < search.TotalPages;
             search.HasPrevious = search.CurrentPage > 1;
             var dtoList = Mapper.Map<NotesDto[]>(records);
@@ -72,8 +72,8 @@ namespace Data.Services.Implementation
             {
                 foreach (var item in dtoList)
                 {
-                    var timpStamp = records.FirstOrDefault(x => x.Id.Equals(item.Id))?.Created_at ?? DateTime.Now;
-                    var newTimestamp = timpStamp.ConvertToTimezone(timezone);
+                    var timestamp = records.FirstOrDefault(x => x.Id.Equals(item.Id))?.Created_at ?? DateTime.Now;
+                    var newTimestamp = timestamp.ConvertToTimezone(timezone);
                     item.Created_at = newTimestamp.ToString($"{dateFormat} {timeFormat}");
                 }
             }
@@ -119,7 +119,7 @@ namespace Data.Services.Implementation
                 .ToListAsync();
 
             search.TotalCount = query.Count();
-            search.TotalPages = (int)Math.Ceiling((double)search.TotalCount / (double)search.PageSize);
+            search.TotalPages = (int)Math.Ceiling(search.TotalCount / (double)search.PageSize);
             search.HasNext = search.CurrentPage < search.TotalPages;
             search.HasPrevious = search.CurrentPage > 1;
             var dtoList = Mapper.Map<NotesDto[]>(records);
@@ -127,8 +127,8 @@ namespace Data.Services.Implementation
             {
                 foreach (var item in dtoList)
                 {
-                    var timpStamp = records.FirstOrDefault(x => x.Id.Equals(item.Id))?.Created_at ?? DateTime.Now;
-                    var newTimestamp = timpStamp.ConvertToTimezone(timezone);
+                    var timestamp = records.FirstOrDefault(x => x.Id.Equals(item.Id))?.Created_at ?? DateTime.Now;
+                    var newTimestamp = timestamp.ConvertToTimezone(timezone);
                     item.Created_at = newTimestamp.ToString($"{dateFormat} {timeFormat}");
                 }
             }

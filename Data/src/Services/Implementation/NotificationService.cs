@@ -40,7 +40,7 @@ public class NotificationService : BaseService, INotificationService
             .CountAsync();
 
         search.TotalCount = notifications.Count();
-        search.TotalPages = (int)Math.Ceiling((double)search.TotalCount / (double)search.PageSize);
+        search.TotalPages = (int)Math.Ceiling(search.TotalCount / (double)search.PageSize);
         search.HasNext = search.CurrentPage < search.TotalPages;
         search.HasPrevious = search.CurrentPage > 1;
 
@@ -54,7 +54,7 @@ public class NotificationService : BaseService, INotificationService
         foreach (var item in pagedData)
         {
             var country = defaultCountry;
-            string? notifyByUserId = item.NotifyById?.ToString();
+            string? notifyByUserId = item.NotifyById;
 
             if (notifyByUserId != null && userProfiles.TryGetValue(notifyByUserId, out var fetchedCountry) && fetchedCountry != null)
             {
@@ -85,7 +85,7 @@ public class NotificationService : BaseService, INotificationService
                 message = System.Text.RegularExpressions.Regex.Replace(
                     message,
                     @"Pending|Verified|Claimed|Rejected",
-                    url == "admin" ? "/Review/ReviewClaim" : (string?)"/MainClaim/ClaimSubmit"
+                    url == "admin" ? "/Review/ReviewClaim" : "/MainClaim/ClaimSubmit"
                 );
             }
 
@@ -94,8 +94,7 @@ public class NotificationService : BaseService, INotificationService
             dto.Message = message;
             dto.UnReadCount = unReadCount;
 
-            var specificUTC = item.Created_at;
-            var convertToGeoLocation = GeoLocationHelper.ConvertPkTimeToClientTime(specificUTC, "UTC", country ?? "US");
+            var convertToGeoLocation = GeoLocationHelper.ConvertPkTimeToClientTime(item.Created_at, "UTC", country ?? "US");
             dto.PublishedOn = convertToGeoLocation.FormatTimeStampToAgo();
 
 

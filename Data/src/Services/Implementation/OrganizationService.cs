@@ -13,14 +13,14 @@ namespace Data.Services.Implementation
         public async Task<int> Add(OrganizationVM vm, string userId, string organizationId)
         {
             string networkId = string.Empty;
-            bool isAvailable = false;
+            bool isTaken = false;
             do
             {
                 networkId = $"ERP{GeneralHelper.GenerateRandomAlphanumericString(5)}";
                 var existingOrg = await UnitOfWork.Organization.Get(x => x.NetworkId.Equals(networkId));
-                isAvailable = existingOrg != null;
+                isTaken = existingOrg != null;
             }
-            while (isAvailable);
+            while (isTaken);
 
             var model = new Organization
             {
@@ -32,7 +32,7 @@ namespace Data.Services.Implementation
                 UserId = userId,
                 Latitude = vm.Latitude,
                 Longitude = vm.Longitude,
-                AttachmentId = vm.attachmentId is null ? null : vm.attachmentId,
+                AttachmentId = vm.attachmentId,
                 LocationId = vm.LocationId,
                 Phone = vm.Phone,
                 CountryCode = vm.CountryCode,
@@ -82,7 +82,7 @@ namespace Data.Services.Implementation
             model.Longitude = vm.Longitude;
             model.Phone = vm.Phone;
             model.CountryCode = vm.CountryCode;
-            model.AttachmentId = vm.attachmentId is null ? null : vm.attachmentId;
+            model.AttachmentId = vm.attachmentId;
             model.LocationId = vm.LocationId;
 
             UnitOfWork.Organization.Update(model);

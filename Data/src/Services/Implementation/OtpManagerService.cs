@@ -44,8 +44,6 @@ public class OtpManagerService : IOtpManagerService
             var user = await _context.Users.Where(u => u.Id == userId).FirstOrDefaultAsync();
             if (user == null)
                 return new ResponseType { StatusCode = StatusCodes.Status401Unauthorized, Message = "There is no active user session found. Please log in to continue." };
-            if (user.ParentId == null)
-                _ = userId;
             var expiresIn = request.OtpType == OtpType.MFAOTP ? TimeSpan.FromMinutes(1) : TimeSpan.FromMinutes(5);
             var otpCode = await _otpCodeService.GenerateAsync(userId, request.TargetType, request.OtpType, expiresIn);
             otpCode.UpdatedAt = DateTime.UtcNow;
@@ -101,8 +99,6 @@ public class OtpManagerService : IOtpManagerService
             var user = await _context.Users.Where(u => u.Id == userId).FirstOrDefaultAsync();
             if (user == null)
                 return new ResponseType { StatusCode = StatusCodes.Status401Unauthorized, Message = "There is no active user session found. Please log in to continue." };
-            if (user.ParentId == null)
-                _ = userId;
             var isValid = await _otpCodeService.VerifyAsync(userId, request.TargetType, request.OtpType, request.OtpCode);
 
             if (!isValid)

@@ -221,7 +221,7 @@ namespace Data.Services.Implementation
                 return new ResponseType
                 {
                     StatusCode = 200,
-                    Message = request.Is2FaEnabled == true
+                    Message = request.Is2FaEnabled
                         ? "You have successfully enabled 2FA for the user."
                         : "You have successfully disabled 2FA for the user."
                 };
