@@ -63,8 +63,6 @@ namespace Data.Services.Implementation
         /// </summary>
         public async Task<ResponseModel> GenerateReport(NetworkRequestsVM request, string userId, string roleName, string timezone, bool isEntity)
         {
-            ResponseModel response = new ResponseModel();
-
             // A separate DI scope gives a second ApplicationDbContext, used only for saving the
             // report record, not the injected _context.
             using var scope = _serviceProvider.CreateScope();
@@ -103,31 +101,31 @@ namespace Data.Services.Implementation
             bool isEmailSent = false;
             // An empty search term with no filter data asks GetAll for every request of this type
             // visible to the user and role.
-            var zones = new SearchPage<RequestFilter>() { Data = new object(), SearchTerm = "" };
-            var _requestData = await _entityRequestService.GetAll(request.RequestType, userId, roleName, timezone, isEntity, zones);
+            var searchPage = new SearchPage<RequestFilter>() { Data = new object(), SearchTerm = "" };
+            var requestsResponse = await _entityRequestService.GetAll(request.RequestType, userId, roleName, timezone, isEntity, searchPage);
             // The 'as' cast yields null when the service returns something other than
             // TableDisplayFieldsDto<EntityRequestDto>. GetEntityDataLists turns null into empty
             // lists, so that case ends in "No data found."
-            var requestData = (_requestData.Data as TableDisplayFieldsDto<EntityRequestDto>)?.Data;
-            string rtname = string.Empty;
+            var requestData = (requestsResponse.Data as TableDisplayFieldsDto<EntityRequestDto>)?.Data;
+            string reportName = string.Empty;
             switch (request.RequestType)
             {
                 case Entity_RequestType.Entity:
-                    rtname = "Entity Request Report";
+                    reportName = "Entity Request Report";
                     break;
                 case Entity_RequestType.Speciality:
-                    rtname = "Speciality Request Report";
+                    reportName = "Speciality Request Report";
                     break;
                 case Entity_RequestType.Category:
-                    rtname = "Category Request Report";
+                    reportName = "Category Request Report";
                     break;
                 case Entity_RequestType.Location:
                     // The Location type is titled "Service Provider Report", which matches the
                     // service provider DTO used for it below.
-                    rtname = "Service Provider Report";
+                    reportName = "Service Provider Report";
                     break;
                 default:
-                    rtname = string.Empty;
+                    reportName = string.Empty;
                     break;
             }
 
@@ -135,7 +133,7 @@ namespace Data.Services.Implementation
             {
                 EntityRequestData = requestData,
                 GeneratedAt = DateTime.UtcNow.ToString(),
-                ReportTypes = rtname,
+                ReportTypes = reportName,
                 Title = filepath
             };
 
@@ -164,30 +162,27 @@ namespace Data.Services.Implementation
                 // GeneratedAt is shown in the caller's timezone with the caller's date and time
                 // formats, replacing the earlier UTC string.
                 model.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString($"{dateFormat} {timeFormat}");
-                var buffer = new MemoryStream();
                 try
                 {
                     filepath += ".csv";
                     var filePath = AppContext.BaseDirectory + "/" + filepath;
-                    string allPdfFilesPath = string.Empty;
                     switch (request.RequestType)
                     {
                         case Entity_RequestType.Category:
-                            allPdfFilesPath = await _csvReportGenerator.ExportToCsvFile(categoryData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.CategoryRequestColumns), true);
+                            generatedPath = await _csvReportGenerator.ExportToCsvFile(categoryData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.CategoryRequestColumns), true);
                             break;
                         case Entity_RequestType.Location:
-                            allPdfFilesPath = await _csvReportGenerator.ExportToCsvFile(serviceProviderData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.ServiceProviderRequestColumns), true);
+                            generatedPath = await _csvReportGenerator.ExportToCsvFile(serviceProviderData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.ServiceProviderRequestColumns), true);
                             break;
                         case Entity_RequestType.Speciality:
-                            allPdfFilesPath = await _csvReportGenerator.ExportToCsvFile(specialityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.SpecialityRequestColumns), true);
+                            generatedPath = await _csvReportGenerator.ExportToCsvFile(specialityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.SpecialityRequestColumns), true);
                             break;
                         case Entity_RequestType.Entity:
-                            allPdfFilesPath = await _csvReportGenerator.ExportToCsvFile(entityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.EntityRequestColumns), true);
+                            generatedPath = await _csvReportGenerator.ExportToCsvFile(entityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.EntityRequestColumns), true);
                             break;
                         default:
                             throw new SwitchExpressionException(request.RequestType);
                     }
-                    generatedPath = allPdfFilesPath;
                 }
                 catch (Exception ex)
                 {
@@ -212,7 +207,6 @@ namespace Data.Services.Implementation
             {
                 model.Title = filepath + ".pdf";
                 model.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString($"{dateFormat} {timeFormat}");
-                var buffer = new MemoryStream();
                 try
                 {
                     filepath += ".pdf";
@@ -220,16 +214,16 @@ namespace Data.Services.Implementation
                     switch (request.RequestType)
                     {
                         case Entity_RequestType.Category:
-                            generatedPath = await _pdfReportGenerator.ExportToPdf(categoryData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.CategoryRequestColumns), rtname);
+                            generatedPath = await _pdfReportGenerator.ExportToPdf(categoryData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.CategoryRequestColumns), reportName);
                             break;
                         case Entity_RequestType.Location:
-                            generatedPath = await _pdfReportGenerator.ExportToPdf(serviceProviderData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.ServiceProviderRequestColumns), rtname);
+                            generatedPath = await _pdfReportGenerator.ExportToPdf(serviceProviderData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.ServiceProviderRequestColumns), reportName);
                             break;
                         case Entity_RequestType.Speciality:
-                            generatedPath = await _pdfReportGenerator.ExportToPdf(specialityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.SpecialityRequestColumns), rtname);
+                            generatedPath = await _pdfReportGenerator.ExportToPdf(specialityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.SpecialityRequestColumns), reportName);
                             break;
                         case Entity_RequestType.Entity:
-                            generatedPath = await _pdfReportGenerator.ExportToPdf(entityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.EntityRequestColumns), rtname);
+                            generatedPath = await _pdfReportGenerator.ExportToPdf(entityData.AsEnumerable(), filePath, filepath, request.ColumnHeadings, EnumHelper.ToDisplayNameList(request.EntityRequestColumns), reportName);
                             break;
                         default:
                             throw new SwitchExpressionException(request.RequestType);
@@ -261,8 +255,6 @@ namespace Data.Services.Implementation
                 // while saving becomes a 500 response, even though a file may already have been
                 // generated.
                 await AddReportRecord(generatedPath, string.Join('|', request.ColumnHeadings), Report_Types.NetworkRequests.GetDisplayName(), filepath, Guid.TryParse(userId, out var g) ? g : Guid.Empty, context);
-
-                var dt = model.GeneratedAt ?? DateTime.UtcNow.ToString();
             }
             catch (Exception ex)
             {
@@ -325,14 +317,12 @@ namespace Data.Services.Implementation
                 }
             }
 
-            var e = Mapper.Map<List<EntityRequestDto>, List<Entity_RequestDto>>(entityData);
-            var c = Mapper.Map<List<EntityRequestDto>, List<Category_RequestDto>>(categoryData);
-            var sp = Mapper.Map<List<EntityRequestDto>, List<Speciality_RequestDto>>(specialityData);
-            var cp = Mapper.Map<List<EntityRequestDto>, List<Service_ProviderRequestDto>>(serviceProviderData);
+            var entityRows = Mapper.Map<List<EntityRequestDto>, List<Entity_RequestDto>>(entityData);
+            var categoryRows = Mapper.Map<List<EntityRequestDto>, List<Category_RequestDto>>(categoryData);
+            var specialityRows = Mapper.Map<List<EntityRequestDto>, List<Speciality_RequestDto>>(specialityData);
+            var serviceProviderRows = Mapper.Map<List<EntityRequestDto>, List<Service_ProviderRequestDto>>(serviceProviderData);
 
-            // cp holds the service provider rows and sp the speciality rows. They swap places here
-            // to match the declared tuple order.
-            return (e, c, cp, sp);
+            return (entityRows, categoryRows, serviceProviderRows, specialityRows);
         }
 
         /// <summary>
@@ -356,9 +346,7 @@ namespace Data.Services.Implementation
 
             dbContext.Reports.Add(record);
 
-            int result = await dbContext.SaveChangesAsync();
-
-            return result > 0;
+            return await dbContext.SaveChangesAsync() > 0;
 
         }
 
@@ -377,7 +365,7 @@ namespace Data.Services.Implementation
                 var timeFormat = _jwtService.ExtractTimeFormat();
 
                 // Row offset for paging, for example pageNo 3 with pageSize 10 skips 20 rows.
-                var search = (pageNo - 1) * pageSize;
+                var skip = (pageNo - 1) * pageSize;
 
                 IQueryable<Models.DB.Report> query = _context.Reports.Include(x => x.User)
                             .Where(x => x.UserId == userId.ToString()).AsQueryable();
@@ -407,7 +395,7 @@ namespace Data.Services.Implementation
                 // Newest first, so page 1 always holds the most recent reports.
                 var pagedData = query
                             .OrderByDescending(q => q.GeneratedAt)
-                            .Skip(search)
+                            .Skip(skip)
                             .Take(pageSize);
                 // TimeZoneConverter cannot be translated to SQL, so EF Core evaluates this final
                 // projection on the client after fetching the page.
@@ -424,12 +412,12 @@ namespace Data.Services.Implementation
                 }).ToListAsync();
                 // Counts the filtered query before Skip and Take, so the total covers every page.
                 var totalRecords = await query.CountAsync();
-                var prev = totalRecords > (search + pageSize);
-                var next = pageNo > 1;
+                var hasNext = totalRecords > (skip + pageSize);
+                var hasPrevious = pageNo > 1;
                 // For example, 25 records with pageSize 10 gives Ceiling(2.5) = 3 pages.
                 var pages = (int)Math.Ceiling((double)totalRecords / pageSize);
 
-                return new ResponseModel { Data = new { next = prev, prev = next, page = pageNo, totalRecords = totalRecords, pages = pages, pageSize = pageSize, result = result }, StatusCode = 200, Title = "Customer Profiles" };
+                return new ResponseModel { Data = new { next = hasNext, prev = hasPrevious, page = pageNo, totalRecords = totalRecords, pages = pages, pageSize = pageSize, result = result }, StatusCode = 200, Title = "Customer Profiles" };
             }
             catch (Exception ex)
             {
@@ -464,11 +452,11 @@ namespace Data.Services.Implementation
                 }
 
                 // The title clash check runs over all reports, not just the caller's.
-                var oldReport = await _context.Reports
+                var existingReport = await _context.Reports
                     .Where(o => o.Title == updateReportDto.Title + Path.GetExtension(record.Title))
                     .FirstOrDefaultAsync();
 
-                if (oldReport != null)
+                if (existingReport != null)
                 {
                     return new ResponseModel
                     {

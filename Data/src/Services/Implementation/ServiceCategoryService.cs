@@ -60,8 +60,6 @@ namespace Data.Services.Implementation
         /// </summary>
         public async Task<ResponseModel> GenerateReport(ServiceCategoryVM request, Guid tenantId, string UserIdOrParentId, string UserId)
         {
-            ResponseModel response = new ResponseModel();
-
             // Uses its own DI scope, so the report record is saved through a separate DbContext
             // instance rather than the injected _context.
             using (var scope = _serviceProvider.CreateScope())
@@ -117,8 +115,6 @@ namespace Data.Services.Implementation
                     // Local time is shown in the user's date and time formats joined by a space,
                     // for example "dd/MM/yyyy HH:mm".
                     reports.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString($"{dateFormat} {timeFormat}");
-                    MemoryStream s = new MemoryStream();
-
                     try
                     {
                         // From here on baseFileName carries the extension. It is used as the
@@ -163,8 +159,6 @@ namespace Data.Services.Implementation
                 {
                     reports.Title = $"{baseFileName}.pdf";
                     reports.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString($"{dateFormat} {timeFormat}");
-                    MemoryStream s = new MemoryStream();
-
                     try
                     {
                         baseFileName = $"{baseFileName}.pdf";
@@ -201,7 +195,7 @@ namespace Data.Services.Implementation
 
                 try
                 {
-                    var t = await AddReportRecord(
+                    await AddReportRecord(
                         filePath: uploadedFilePath,
                         columns: string.Join('|', request.ColumnHeadings),
                         reportType: Report_Types.ServiceCategories.GetDisplayName(),
@@ -209,9 +203,6 @@ namespace Data.Services.Implementation
                         userId: Guid.TryParse(UserId, out var res) ? res : Guid.Empty,
                         dbContext
                     );
-
-                    var creationTime = reports.GeneratedAt is not null ? reports.GeneratedAt : DateTime.UtcNow.ToString();
-                    var reportType = Report_Types.ServiceCategories.GetDisplayName();
                 }
                 catch (Exception ex)
                 {
@@ -258,9 +249,7 @@ namespace Data.Services.Implementation
             dbContext.Reports.Add(newReport);
 
             // Returns true when at least one row was written.
-            var reportAdded = await dbContext.SaveChangesAsync() != 0;
-
-            return reportAdded;
+            return await dbContext.SaveChangesAsync() != 0;
         }
 
         /// <summary>

@@ -52,8 +52,6 @@ namespace Data.Services.Implementation
 
         public async Task<ResponseModel> GenerateReport(SurveyReportVM request, string UserId, Guid tenantId)
         {
-            ResponseModel response = new ResponseModel();
-
             // The report record is written through a DbContext resolved from this new scope, not
             // the injected _context. The scope disposes it on return.
             using (var scope = _serviceProvider.CreateScope())
@@ -77,10 +75,10 @@ namespace Data.Services.Implementation
                 // The cast throws InvalidCastException unless data.Data is exactly a
                 // List<CustomerSurveyDto>. That exception is not caught here and propagates to the
                 // caller.
-                var _response = Mapper.Map<List<CustomerSurveyDto>, List<SurveyReportDto>>((List<CustomerSurveyDto>)data.Data);
+                var surveyReportData = Mapper.Map<List<CustomerSurveyDto>, List<SurveyReportDto>>((List<CustomerSurveyDto>)data.Data);
                 // An empty result returns a 500 response carrying the file name as title. No file
                 // is generated or recorded.
-                if (_response.Count == 0)
+                if (surveyReportData.Count == 0)
                 {
                     return new ResponseModel
                     {
@@ -93,7 +91,7 @@ namespace Data.Services.Implementation
 
                 var report = new SurveyReport
                 {
-                    SurveyReportData = _response,
+                    SurveyReportData = surveyReportData,
                     GeneratedAt = DateTime.UtcNow.ToString(),
                     ReportTypes = "Custome Survey Report",
                     Title = baseFileName
@@ -110,8 +108,6 @@ namespace Data.Services.Implementation
                     // timezone and rendered with their own date and time formats.
                     report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
 
-                    var stream = new MemoryStream();
-
                     try
                     {
                         // The suffix is added only after report.Title was built from the
@@ -119,7 +115,7 @@ namespace Data.Services.Implementation
                         // above the title assignment would give "name.csv.csv".
                         baseFileName = baseFileName + ".csv";
                         tempFilePath = AppContext.BaseDirectory + "/" + baseFileName;
-                        uploadedFilePath = await _csvReportGenerator.ExportToCsvFile(_response.AsEnumerable(), tempFilePath, baseFileName, request.ColumnHeadings, Constants.EnumHelper.ToDisplayNameList(request.SurveyReportColumns), true);
+                        uploadedFilePath = await _csvReportGenerator.ExportToCsvFile(surveyReportData.AsEnumerable(), tempFilePath, baseFileName, request.ColumnHeadings, Constants.EnumHelper.ToDisplayNameList(request.SurveyReportColumns), true);
 
                     }
                     catch (Exception ex)
@@ -146,15 +142,13 @@ namespace Data.Services.Implementation
                     report.Title = baseFileName + ".pdf";
                     report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
 
-                    var stream = new MemoryStream();
-
                     try
                     {
                         // Same ordering rule as the CSV branch: report.Title is set before the
                         // ".pdf" suffix is added here.
                         baseFileName = baseFileName + ".pdf";
                         tempFilePath = AppContext.BaseDirectory + baseFileName;
-                        uploadedFilePath = await _pdfReportGenerator.ExportToPdf(_response.AsEnumerable(), tempFilePath, baseFileName, request.ColumnHeadings, Constants.EnumHelper.ToDisplayNameList(request.SurveyReportColumns), "Customer Survey Report");
+                        uploadedFilePath = await _pdfReportGenerator.ExportToPdf(surveyReportData.AsEnumerable(), tempFilePath, baseFileName, request.ColumnHeadings, Constants.EnumHelper.ToDisplayNameList(request.SurveyReportColumns), "Customer Survey Report");
                     }
                     catch (Exception ex)
                     {
@@ -178,10 +172,7 @@ namespace Data.Services.Implementation
                 {
                     // An unparsable UserId is stored as Guid.Empty rather than failing. The record
                     // keeps the joined headings, e.g. ["Name","Score"] becomes "Name|Score".
-                    var isSavedSuccessfull = await AddReportRecord(uploadedFilePath, String.Join('|', request.ColumnHeadings), Constants.EnumHelper.GetDisplayName(Models.Dto.Reports.Report_Types.Survey), baseFileName, Guid.TryParse(UserId, out var guid) ? guid : Guid.Empty, dbContext);
-
-                    string generatedAt = report.GeneratedAt ?? DateTime.UtcNow.ToString();
-                    string reportType = Constants.EnumHelper.GetDisplayName(Models.Dto.Reports.Report_Types.Survey);
+                    await AddReportRecord(uploadedFilePath, String.Join('|', request.ColumnHeadings), Constants.EnumHelper.GetDisplayName(Models.Dto.Reports.Report_Types.Survey), baseFileName, Guid.TryParse(UserId, out var guid) ? guid : Guid.Empty, dbContext);
                 }
                 catch (Exception ex)
                 {
