@@ -237,10 +237,10 @@ namespace Data.Services.Implementation
                 {
                     switch (filterBy)
                     {
-                        case 1:
+                        case (int)ReportsSearchFilters.Title:
                             query = query.Where(q => q.Title.Contains(searchTerm));
                             break;
-                        case 2:
+                        case (int)ReportsSearchFilters.ReportType:
                             query = query.Where(q => q.ReportTypes.Contains(searchTerm));
 
                             break;
@@ -249,7 +249,7 @@ namespace Data.Services.Implementation
 
                 // Newest reports come first, so each page is stable for a fixed set of rows.
                 // GeneratedAt is returned as text already converted to the user's timezone.
-                var row = await query.OrderByDescending(q => q.GeneratedAt)
+                var rows = await query.OrderByDescending(q => q.GeneratedAt)
                     .Skip(skipRows)
                     .Take(pageSize)
                     .Select(q => new
@@ -282,7 +282,7 @@ namespace Data.Services.Implementation
                         totalrows = totalrows,
                         totalPages = totalPages,
                         pageSize = pageSize,
-                        rows = row
+                        rows
                     },
                     StatusCode = 200,
                     Title = "Customer Profiles"
@@ -344,10 +344,10 @@ namespace Data.Services.Implementation
                     updateReportDto.Title += ".csv";
                 }
 
-                var result = await _storageService.RenameObject(string.Empty, report.Title, updateReportDto.Title, isPublic:true);
+                var renameResponse = await _storageService.RenameObject(string.Empty, report.Title, updateReportDto.Title, isPublic:true);
 
                 // A null result or any status other than 200 leaves the database row unchanged.
-                if (result?.StatusCode != 200)
+                if (renameResponse?.StatusCode != 200)
 				{
 					return new ResponseModel
 					{
@@ -359,12 +359,12 @@ namespace Data.Services.Implementation
                 string url = "";
                 // The storage result is read as a dictionary. When it has no "Url" key, the
                 // report's URL is set to an empty string.
-                var res = (IDictionary<string, object>)result;
-                if (res.ContainsKey("Url")) url = res["Url"] as string ?? "";
+                var renameValues = (IDictionary<string, object>)renameResponse;
+                if (renameValues.ContainsKey("Url")) url = renameValues["Url"] as string ?? "";
                 report.URL = url;
                 report.Title = updateReportDto.Title;
                 await _dbContext.SaveChangesAsync();
-                var report_data = new
+                var updatedReport = new
                 {
                     report.Id,
                     report.Title,
@@ -374,7 +374,7 @@ namespace Data.Services.Implementation
                 };
                 return new ResponseModel()
                 {
-                    Data = report_data,
+                    Data = updatedReport,
                     Title = "Report Name updated Successfully!",
                     StatusCode = 200
                 };
@@ -407,10 +407,9 @@ namespace Data.Services.Implementation
                     };
                 }
                 await _dbContext.SaveChangesAsync();
-                string data = $"{res} report deleted with Id {id}";
                 return new ResponseModel()
                 {
-                    Data = data,
+                    Data = $"{res} report deleted with Id {id}",
                     Title = "Report deleted Successfully!",
                     StatusCode = 200
                 };

@@ -118,7 +118,7 @@ namespace Data.Services.Implementation
             {
                 // EntityType 1 is the service-provider value throughout this file. Only those ids
                 // are used to find address links.
-                serviceProviders = entities.Where(x => x.EntityType == 1).Select(x => x.Id).ToArray();
+                serviceProviders = entities.Where(x => x.EntityType == (int)Entity_Types.Individual).Select(x => x.Id).ToArray();
 
                 spLinkedEntityAddress = UnitOfWork.SPLinkedEntityAddress.GetQueryable(x => serviceProviders.Contains(x.ServiceProviderId))
                 .AsNoTracking()
@@ -165,7 +165,7 @@ namespace Data.Services.Implementation
                 {
                     // CreatedAt arrives as text. It is parsed, shifted into the caller's timezone,
                     // then formatted again with the caller's date and time formats.
-                    item.Created_At = TimeZoneConverter.ConvertToTimezone(Convert.ToDateTime(item.Created_At), timezone).ToString(dateFormat + " " + timeFormat).ToString();
+                    item.Created_At = TimeZoneConverter.ConvertToTimezone(Convert.ToDateTime(item.Created_At), timezone).ToString(dateFormat + " " + timeFormat);
 
                     if (request.EntityType == Entity_Types.Individual)
                     {
@@ -204,9 +204,7 @@ namespace Data.Services.Implementation
 
                 // Rows are ordered on the formatted CreatedAt strings read back as dates, so they
                 // sort by time rather than as text.
-                var entitiesDtoSorted = entitiesDto.OrderByDescending(x => DateTime.ParseExact(x.Created_At, dateFormat + " " + timeFormat, null)).ToList();
-
-                var allEntities = entitiesDtoSorted.ToList();
+                var allEntities = entitiesDto.OrderByDescending(x => DateTime.ParseExact(x.Created_At, dateFormat + " " + timeFormat, null)).ToList();
 
                 EntityReport report = new()
                 {
@@ -222,7 +220,6 @@ namespace Data.Services.Implementation
                     // the name of the file actually produced.
                     report.Title = baseFileName + ".csv";
                     report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
-                    var memory = new MemoryStream();
                     try
                     {
                         // The extension is added to baseFileName itself. The saved record, the
@@ -253,7 +250,6 @@ namespace Data.Services.Implementation
                 {
                     report.Title = baseFileName + ".pdf";
                     report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
-                    var memory = new MemoryStream();
                     // Generate PDF
                     try
                     {
@@ -285,7 +281,7 @@ namespace Data.Services.Implementation
                 {
                     // Column headings are stored joined with '|'. A UserId that is not a Guid is
                     // recorded as Guid.Empty rather than failing.
-                    _ = await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.Entities.GetDisplayName(), baseFileName, (Guid.TryParse(UserId, out Guid id) ? id : Guid.Empty), dbContext);
+                    await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.Entities.GetDisplayName(), baseFileName, Guid.TryParse(UserId, out Guid id) ? id : Guid.Empty, dbContext);
                 }
                 catch (Exception ex)
                 {
@@ -348,11 +344,11 @@ namespace Data.Services.Implementation
             await _tableConfigurationService.Get<UserEntityBasicDetails, UserEntity>(request.EntityType == Entity_Types.Individual ? CustomFieldsTypes.Individual : CustomFieldsTypes.Entity, type.ToString(), displayFieldsDto, query, true);
 
 
-            List<UserEntity> query2 = await query.ToListAsync();
+            List<UserEntity> userEntities = await query.ToListAsync();
 
             // As in GenerateReport, an empty result returns status 500 with "No data found.". Here
             // it happens before any of the linked lookups run.
-            if (query2.Count == 0)
+            if (userEntities.Count == 0)
             {
                 response.Title = baseFileName;
                 response.StatusCode = 500;
@@ -362,7 +358,7 @@ namespace Data.Services.Implementation
 
             List<UserEntityBasicDetails> entitiesDto = new List<UserEntityBasicDetails>();
 
-            var userEntityIds = query2.Select(x => x.Id);
+            var userEntityIds = userEntities.Select(x => x.Id);
 
             // Only specialties of the entities returned above are loaded. The cast is safe because
             // the null check comes first.
@@ -377,7 +373,7 @@ namespace Data.Services.Implementation
             if (request.EntityType == Entity_Types.Individual)
             {
                 // Collect the EntityIds from the query
-                var entityIds = query2.Select(x => x.EntityId);
+                var entityIds = userEntities.Select(x => x.EntityId);
 
                 // Query UserEntity where EntityLinkId exists in the collected EntityIds
                 spEntitiesSlim = UnitOfWork.UserEntity
@@ -390,7 +386,7 @@ namespace Data.Services.Implementation
             {
                 // Only rows of type 1 take part in address linking. Any other rows keep empty link
                 // data.
-                serviceProviders = query2.Where(x => x.EntityType == 1).Select(x => x.Id).ToArray();
+                serviceProviders = userEntities.Where(x => x.EntityType == (int)Entity_Types.Individual).Select(x => x.Id).ToArray();
 
                 spLinkedEntityAddress = UnitOfWork.SPLinkedEntityAddress.GetQueryable(x => serviceProviders.Contains(x.ServiceProviderId))
                 .AsNoTracking()
@@ -404,7 +400,7 @@ namespace Data.Services.Implementation
                     .ToArray();
 
                 // Collect the linked EntityIds from the query
-                var spEntitiesLinkedIds = query2.Select(x => x.EntityLinkId);
+                var spEntitiesLinkedIds = userEntities.Select(x => x.EntityLinkId);
 
                 // Query UserEntity where EntityId exists in the collected linked EntityIds
                 spEntitiesLinkedSlim = UnitOfWork.UserEntity
@@ -415,19 +411,19 @@ namespace Data.Services.Implementation
             }
 
 
-            foreach (var item in query2)
+            foreach (var item in userEntities)
             {
-                var entityDecrypted = Mapper.Map<UserEntityBasicDetails>(item);
+                var entityDetails = Mapper.Map<UserEntityBasicDetails>(item);
                 // Created_at is read through BaseModel<long> and shown in the caller's timezone
                 // and formats.
-                entityDecrypted.Created_at = TimeZoneConverter.ConvertToTimezone((item as BaseModel<long>).Created_at, timezone).ToString(dateFormat + " " + timeFormat);
+                entityDetails.Created_at = TimeZoneConverter.ConvertToTimezone(item.Created_at, timezone).ToString(dateFormat + " " + timeFormat);
 
-                if (item.EntityType == 2)
+                if (item.EntityType == (int)Entity_Types.Entity)
                 {
                     // Addresses are ordered by Index, and the one with Index 0 is the primary
                     // address. If no address has Index 0, the text fields become null and City,
                     // State and County become 0.
-                    entityDecrypted.EntityAddresses = item.EntityAddresses.OrderBy(x => x.Index).Select(x => new EntityAddressDto()
+                    entityDetails.EntityAddresses = item.EntityAddresses.OrderBy(x => x.Index).Select(x => new EntityAddressDto()
                     {
                         AddressLine1 = x.AddressLine1,
                         AddressLine2 = x.AddressLine2,
@@ -441,24 +437,24 @@ namespace Data.Services.Implementation
                     }).ToArray();
 
                     // Access the first item of the array
-                    entityDecrypted.AddressLine1 = entityDecrypted.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.AddressLine1;
-                    entityDecrypted.AddressLine2 = entityDecrypted.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.AddressLine2;
-                    entityDecrypted.Latitude = entityDecrypted.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.Latitude;
-                    entityDecrypted.Longitude = entityDecrypted.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.Longitude;
-                    entityDecrypted.City = entityDecrypted.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.City ?? 0;
-                    entityDecrypted.State = entityDecrypted.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.State ?? 0;
-                    entityDecrypted.County = entityDecrypted.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.County ?? 0;
+                    entityDetails.AddressLine1 = entityDetails.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.AddressLine1;
+                    entityDetails.AddressLine2 = entityDetails.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.AddressLine2;
+                    entityDetails.Latitude = entityDetails.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.Latitude;
+                    entityDetails.Longitude = entityDetails.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.Longitude;
+                    entityDetails.City = entityDetails.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.City ?? 0;
+                    entityDetails.State = entityDetails.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.State ?? 0;
+                    entityDetails.County = entityDetails.EntityAddresses.FirstOrDefault(x => x.Index == 0)?.County ?? 0;
 
 
                     // Names are "First Last". A null last name leaves a trailing space, for
                     // example "Ann ".
-                    entityDecrypted.EntityServiceProviders = spEntitiesSlim.Where(x => x.EntityLinkId == item.EntityId).Select(x => x.Entity).Select(x => x.FirstName + " " + (x.LastName ?? String.Empty)).ToArray();
+                    entityDetails.EntityServiceProviders = spEntitiesSlim.Where(x => x.EntityLinkId == item.EntityId).Select(x => x.Entity).Select(x => x.FirstName + " " + (x.LastName ?? String.Empty)).ToArray();
                 }
-                else if (item.EntityType == 1)
+                else if (item.EntityType == (int)Entity_Types.Individual)
                 {
                     // A service provider's row shows the entity it is linked to, found through
                     // EntityLinkId.
-                    entityDecrypted.EntityLinkId = item.EntityLinkId;
+                    entityDetails.EntityLinkId = item.EntityLinkId;
                     List<SPEntityAddressSpecialtyVM> spEntityAddressSpecialtyVMs = new List<SPEntityAddressSpecialtyVM>();
                     
                     // This builds one entry per linked address, listing the specialty ids attached
@@ -477,7 +473,7 @@ namespace Data.Services.Implementation
                             SpecialtyId = eachEntityAddressSpecialties
                         });
                     }
-                    entityDecrypted.LinkEntityAddressesIds = spEntityAddressSpecialtyVMs.ToArray();
+                    entityDetails.LinkEntityAddressesIds = spEntityAddressSpecialtyVMs.ToArray();
 
                     // When a provider has several linked addresses, the address fields come from
                     // the first link loaded.
@@ -485,18 +481,18 @@ namespace Data.Services.Implementation
 
                     if (entityAddress != null)
                     {
-                        entityDecrypted.AddressLine1 = entityAddress?.AddressLine1 ?? string.Empty;
-                        entityDecrypted.AddressLine2 = entityAddress?.AddressLine2;
-                        entityDecrypted.Latitude = entityAddress?.Latitude;
-                        entityDecrypted.Longitude = entityAddress?.Longitude;
-                        entityDecrypted.City = entityAddress?.City ?? 0;
-                        entityDecrypted.State = entityAddress?.State ?? 0;
-                        entityDecrypted.County = entityAddress?.County ?? 0;
+                        entityDetails.AddressLine1 = entityAddress?.AddressLine1 ?? string.Empty;
+                        entityDetails.AddressLine2 = entityAddress?.AddressLine2;
+                        entityDetails.Latitude = entityAddress?.Latitude;
+                        entityDetails.Longitude = entityAddress?.Longitude;
+                        entityDetails.City = entityAddress?.City ?? 0;
+                        entityDetails.State = entityAddress?.State ?? 0;
+                        entityDetails.County = entityAddress?.County ?? 0;
                     }
 
                     // SingleOrDefault throws if more than one loaded entity has this EntityId. It
                     // yields null when there is none, and the ! only silences the compiler.
-                    entityDecrypted.ServiceProviderEntity = spEntitiesLinkedSlim.Where(x => x.EntityId == item.EntityLinkId)
+                    entityDetails.ServiceProviderEntity = spEntitiesLinkedSlim.Where(x => x.EntityId == item.EntityLinkId)
                         .Select(x => x.Entity)
                         .Select(x => x.FirstName + " " + (x.LastName ?? String.Empty)).SingleOrDefault()!;
                 }
@@ -507,14 +503,14 @@ namespace Data.Services.Implementation
                 // FirstName is null, the part of the email before '@' is used.
                 if (string.IsNullOrEmpty(item.Entity.ProfileImage))
                 {
-                    var firstName = item.EntityType == 2 ? item?.Entity?.FirstName?.Replace(" ", "+") : item.Entity.FirstName;
+                    var firstName = item.EntityType == (int)Entity_Types.Entity ? item?.Entity?.FirstName?.Replace(" ", "+") : item.Entity.FirstName;
                     var lastName = item?.Entity.LastName != null ? "+" + item?.Entity.LastName : string.Empty;
                     var name = item.Entity.FirstName != null ? firstName + lastName : item?.Entity.Email?.Split('@')[0];
 
                     item.Entity.ProfileImage = $"https://ui-avatars.com/api/?name={name}&size=330";
                 }
 
-                entityDecrypted.Category = Mapper.Map<CategoryDto>(item.Category);
+                entityDetails.Category = Mapper.Map<CategoryDto>(item.Category);
 
                 // Only specialties marked as linked to an address count. If none match,
                 // EntitySpecialties keeps whatever the mapper set.
@@ -522,12 +518,12 @@ namespace Data.Services.Implementation
 
                 if (relatedSpecialties.Any())
                 {
-                    entityDecrypted.EntitySpecialties = Mapper.Map<EntitySpecialtyDto[]>(relatedSpecialties);
+                    entityDetails.EntitySpecialties = Mapper.Map<EntitySpecialtyDto[]>(relatedSpecialties);
                 }
 
                 // Each survey contributes its first question of SurveyType 2. Surveys without one,
                 // or with no Reviews value, are skipped.
-                var reviews = item.CustomerSurvey?.Select(x => x.CustomerSurveyQuestions.Where(z => z.SurveyType == 2).FirstOrDefault()).ToList();
+                var reviews = item.CustomerSurvey?.Select(x => x.CustomerSurveyQuestions.Where(z => z.SurveyType == (int)Data.Utility.Constants.SurveyType.ServiceProviderSurvey).FirstOrDefault()).ToList();
                 var reviewsArray = reviews?.Select(z => z?.Reviews).Where(r => r.HasValue).Select(r => r.Value).ToList();
 
                 // The average is capped at 5. For example, reviews 4, 5 and 5 give 4.67 with a
@@ -535,14 +531,14 @@ namespace Data.Services.Implementation
                 var averageReview = reviewsArray != null && reviewsArray.Any() ? Math.Min(reviewsArray.Average(), 5) : 0;
                 var totalRatings = reviewsArray == null || !reviewsArray.Any() ? 0 : reviewsArray.Count();
 
-                entityDecrypted.Rating = averageReview;
-                entityDecrypted.TotalRating = totalRatings;
+                entityDetails.Rating = averageReview;
+                entityDetails.TotalRating = totalRatings;
 
-                entitiesDto.Add(entityDecrypted);
+                entitiesDto.Add(entityDetails);
             }
 
             
-            List<EntityReportDto> customers = new List<EntityReportDto>();
+            List<EntityReportDto> reportRows = new List<EntityReportDto>();
 
             foreach (var item in entitiesDto)
             {
@@ -551,7 +547,7 @@ namespace Data.Services.Implementation
                 // The report row is flattened from the detail object. City, State and County ids
                 // become names, and the service provider and specialty lists are joined with ','
                 // for type 2 only.
-                customers.Add(new EntityReportDto()
+                reportRows.Add(new EntityReportDto()
                 {
                     Addressline1 = item.AddressLine1,
                     Category = item.Category.Name,
@@ -562,14 +558,14 @@ namespace Data.Services.Implementation
                     CreatedBy = item.CreatedBy.FirstName + " " + item.CreatedBy.LastName,
                     Email = item.Email,
                     Entity = item.Entity.FirstName + " " + item.Entity.LastName,
-                    EntityServiceProviders = item.EntityType == 2 ? string.Join(',', item.EntityServiceProviders) : string.Empty,
-                    EntitySpecialties = item.EntityType == 2 ? string.Join(',', item.EntitySpecialties.Select(y => y.Specialty.Name).ToList()) : string.Empty,
+                    EntityServiceProviders = item.EntityType == (int)Entity_Types.Entity ? string.Join(',', item.EntityServiceProviders) : string.Empty,
+                    EntitySpecialties = item.EntityType == (int)Entity_Types.Entity ? string.Join(',', item.EntitySpecialties.Select(y => y.Specialty.Name).ToList()) : string.Empty,
                     Phone = item.Phone
                 });
             }
             EntityReport report = new()
             {
-                ServiceProviderData = customers,
+                ServiceProviderData = reportRows,
                 GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat),
                 ReportTypes = "Entity Report",
                 Title = baseFileName
@@ -579,13 +575,12 @@ namespace Data.Services.Implementation
             {
                 report.Title = baseFileName + ".csv";
                 report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
-                var memory = new MemoryStream();
                 try
                 {
                     baseFileName = baseFileName + ".csv";
                     localFilePath = AppContext.BaseDirectory + "/" + baseFileName;
                     // Generate CSV using extracted headers and data
-                    url = await _csvReportGenerator.ExportToCsvFile<EntityReportDto>(customers.AsEnumerable(), localFilePath, baseFileName, request.ColumnHeadings, request.ReportColumns.ToDisplayNameList(), true);
+                    url = await _csvReportGenerator.ExportToCsvFile<EntityReportDto>(reportRows.AsEnumerable(), localFilePath, baseFileName, request.ColumnHeadings, request.ReportColumns.ToDisplayNameList(), true);
                 }
                 catch (Exception ex)
                 {
@@ -606,13 +601,12 @@ namespace Data.Services.Implementation
             {
                 report.Title = baseFileName + ".pdf";
                 report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
-                var memory = new MemoryStream();
                 // Generate PDF
                 try
                 {
                     baseFileName = baseFileName + ".pdf";
                     localFilePath = AppContext.BaseDirectory + baseFileName;
-                    url = await _pdfReportGenerator.ExportToPdf(customers.AsEnumerable(), localFilePath, baseFileName, request.ColumnHeadings, request.ReportColumns.ToDisplayNameList(), "Service Provider Report");
+                    url = await _pdfReportGenerator.ExportToPdf(reportRows.AsEnumerable(), localFilePath, baseFileName, request.ColumnHeadings, request.ReportColumns.ToDisplayNameList(), "Service Provider Report");
 
                 }
                 catch (Exception ex)
@@ -632,7 +626,7 @@ namespace Data.Services.Implementation
 
             try
             {
-                _ = await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.ServiceProvider.GetDisplayName(), baseFileName, (Guid.TryParse(userId, out Guid id) ? id : Guid.Empty), dbContext);
+                await AddReportRecord(url, String.Join('|', request.ColumnHeadings), Report_Types.ServiceProvider.GetDisplayName(), baseFileName, Guid.TryParse(userId, out Guid id) ? id : Guid.Empty, dbContext);
             }
             catch (Exception ex)
             {
@@ -673,9 +667,7 @@ namespace Data.Services.Implementation
             };
 
             dbContext.Reports.Add(newReport);
-            int count = await dbContext.SaveChangesAsync();
-
-            return count != 0;
+            return await dbContext.SaveChangesAsync() != 0;
         }
 
         public async Task<ResponseModel> GetAllReports(Guid userId, string reportType, int pageNo = 1, int pageSize = 10, int filterBy = 0, string searchTerm = "")
@@ -701,11 +693,11 @@ namespace Data.Services.Implementation
                 // empty term, apply no search.
                 if (!string.IsNullOrEmpty(searchTerm) && filterBy != 0)
                 {
-                    if (filterBy == 1)
+                    if (filterBy == (int)ReportsSearchFilters.Title)
                     {
                         reportsQuery = reportsQuery.Where(q => q.Title.Contains(searchTerm));
                     }
-                    else if (filterBy == 2)
+                    else if (filterBy == (int)ReportsSearchFilters.ReportType)
                     {
                         reportsQuery = reportsQuery.Where(q => q.ReportTypes.Contains(searchTerm));
                     }
@@ -804,9 +796,9 @@ namespace Data.Services.Implementation
 
                     // The stored object is renamed before the database is touched. If the rename
                     // fails, the record keeps its old title and URL.
-                    var googleReportObject = await _objectStorageService.RenameObject(string.Empty, record.Title, updateReportDto.Title + Path.GetExtension(record.Title), true);
+                    var renameResponse = await _objectStorageService.RenameObject(string.Empty, record.Title, updateReportDto.Title + Path.GetExtension(record.Title), true);
 
-                    if (googleReportObject?.StatusCode != 200)
+                    if (renameResponse?.StatusCode != 200)
                     {
                         return new ResponseModel
                         {
@@ -821,7 +813,7 @@ namespace Data.Services.Implementation
 
                     // The storage response is read as a dictionary. Without a "Url" entry, the
                     // record's URL becomes an empty string.
-                    IDictionary<string, object> dictionary = (IDictionary<string, object>)googleReportObject;
+                    IDictionary<string, object> dictionary = (IDictionary<string, object>)renameResponse;
                     if (dictionary.ContainsKey("Url"))
                     {
                         url = dictionary["Url"] as string ?? "";

@@ -158,8 +158,8 @@ namespace Data.Services.Implementation
                 {
                     switch (filterBy)
                     {
-                        case 1: reportsQuery = reportsQuery.Where(q => q.Title.Contains(searchTerm)); break;
-                        case 2: reportsQuery = reportsQuery.Where(q => q.ReportTypes.Contains(searchTerm)); break;
+                        case (int)ReportsSearchFilters.Title: reportsQuery = reportsQuery.Where(q => q.Title.Contains(searchTerm)); break;
+                        case (int)ReportsSearchFilters.ReportType: reportsQuery = reportsQuery.Where(q => q.ReportTypes.Contains(searchTerm)); break;
                     }
                 }
                 var reports = await reportsQuery.OrderByDescending(q => q.GeneratedAt)

@@ -82,7 +82,7 @@ namespace Data.Services.Implementation
                 int formatsDone = 0;
                 string fileUrl = String.Empty;
                 string fullFilePath = String.Empty;
-                bool IsEmailSent = false;
+                bool isEmailSent = false;
 
                 // Only the ids are materialised here, so the next query filters with a local
                 // array, which becomes an IN list in SQL.
@@ -135,7 +135,6 @@ namespace Data.Services.Implementation
                 {
                     report.Title = baseFileName + ".csv";
                     report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
-                    var csvMemoryStream = new MemoryStream();
                     try
                     {
                         // baseFileName gains its extension here, so the stored record title and
@@ -171,7 +170,6 @@ namespace Data.Services.Implementation
                 {
                     report.Title = baseFileName + ".pdf";
                     report.GeneratedAt = TimeZoneConverter.ConvertToTimezone(DateTime.UtcNow, timezone).ToString(dateFormat + " " + timeFormat);
-                    var pdfMemoryStream = new MemoryStream();
                     try
                     {
                         baseFileName = baseFileName + ".pdf";
@@ -203,7 +201,7 @@ namespace Data.Services.Implementation
                 try
                 {
                     // add to reports
-                    await AddReportRecord(fileUrl, string.Join("|", request.ColumnHeadings), EnumHelper.GetDisplayName(Report_Types.ServiceLocations), baseFileName, Guid.TryParse(UserId, out Guid _userId) ? _userId : Guid.Empty, dbContext);
+                    await AddReportRecord(fileUrl, string.Join("|", request.ColumnHeadings), EnumHelper.GetDisplayName(Report_Types.ServiceLocations), baseFileName, Guid.TryParse(UserId, out Guid userGuid) ? userGuid : Guid.Empty, dbContext);
                 }
                 catch (Exception ex)
                 {
@@ -221,7 +219,7 @@ namespace Data.Services.Implementation
                     Data = new ReportGenerationData
                     {
                         GeneratedFiles = [generatedFile],
-                        IsEmailSent = IsEmailSent,
+                        IsEmailSent = isEmailSent,
                         formatsDone = formatsDone,
                         baseFileName = baseFileName
                     },
