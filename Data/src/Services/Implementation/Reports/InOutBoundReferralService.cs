@@ -93,7 +93,7 @@ namespace Data.Services.Implementation.Reports
             }
             query = query.Where(x => x.Created_at >= request.From && x.Created_at <= request.To);
 
-            await _tableService.Get<InboundDto, InOutBound>(CustomFieldsTypes.Inbound, userId, table); ;
+            await _tableService.Get<InboundDto, InOutBound>(CustomFieldsTypes.Inbound, userId, table);
             var referralList = await query.OrderByDescending(x => x.Created_at).ToListAsync();
 
             // A referral created more than 72 hours ago is shown as Expired. This changes only the
@@ -270,12 +270,12 @@ namespace Data.Services.Implementation.Reports
             {
                 using (var scope = _serviceProvider.CreateScope())
                 {
-                    var _repo = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+                    var dbContext = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
                     // The report record is written through a DbContext from a new DI scope, which
                     // is a different instance from the request's context. Changes tracked in the
                     // request's context, such as the Expired statuses set above, are not saved by
                     // this call. A userId that is not a GUID is stored as Guid.Empty.
-                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.InboundReferrals.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var temp) ? temp : Guid.Empty, _repo);
+                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.InboundReferrals.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var userGuid) ? userGuid : Guid.Empty, dbContext);
                 }
             }
             catch (Exception e)
@@ -320,7 +320,7 @@ namespace Data.Services.Implementation.Reports
             var clientList = await UnitOfWork.Client.GetAll(x => x.UserId.Equals(userId));
             List<Guid> clientIds = clientList.Select(x => x.Id).ToList();
 
-            int[] outboundExcludeStatuses = { 4, 5 };
+            int[] outboundExcludeStatuses = { (int)BoundStatus.Cancelled, (int)BoundStatus.Requested };
             // Only referrals sent by this user within the range whose status is not in
             // outboundExcludeStatuses are included.
             IQueryable<InOutBound> query = UnitOfWork.InOutBound.GetQueryable(x => !outboundExcludeStatuses.Contains(x.Status) && x.ReferById.Equals(userId) && x.Created_at >= request.From && x.Created_at <= request.To)
@@ -471,10 +471,10 @@ namespace Data.Services.Implementation.Reports
             {
                 using (var scope = _serviceProvider.CreateScope())
                 {
-                    var _repo = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
+                    var dbContext = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
                     // The record is written through a context from a new scope, separate from the
                     // request's context. A non-GUID userId is stored as Guid.Empty.
-                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.OutboundReferrals.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var temp) ? temp : Guid.Empty, _repo);
+                    await AddReportRecord(uploadedFilePath, string.Join('|', request.ColumnHeadings), Report_Types.OutboundReferrals.GetDisplayName(), baseFileName, Guid.TryParse(userId, out var userGuid) ? userGuid : Guid.Empty, dbContext);
                 }
             }
             catch (Exception e)
@@ -503,29 +503,21 @@ namespace Data.Services.Implementation.Reports
         ///<inheritdoc/>
         public async Task<bool> AddReportRecord(string filePath, string columns, string reportType, string title, Guid userId, ApplicationDbContext dbContext)
         {
-            int res = 0;
-            try
+            // GeneratedAt is stored in UTC, and readers convert it to the user's timezone.
+            Report dbReport = new Report()
             {
-                // GeneratedAt is stored in UTC, and readers convert it to the user's timezone.
-                Report dbReport = new Report()
-                {
-                    GeneratedAt = DateTime.UtcNow,
-                    Id = Guid.NewGuid(),
-                    ReportTypes = reportType,
-                    Title = title,
-                    URL = filePath,
-                    UserId = userId.ToString(),
-                    Columns = columns
-                };
-                dbContext.Reports.Add(dbReport);
-                res = await dbContext.SaveChangesAsync();
-            }
-            catch (Exception ex)
-            {
-                throw;
-            }
+                GeneratedAt = DateTime.UtcNow,
+                Id = Guid.NewGuid(),
+                ReportTypes = reportType,
+                Title = title,
+                URL = filePath,
+                UserId = userId.ToString(),
+                Columns = columns
+            };
+            dbContext.Reports.Add(dbReport);
+            int res = await dbContext.SaveChangesAsync();
             // A failed save reaches the caller as its exception; false means no rows were written.
-            return res == 0 ? false : true;
+            return res != 0;
         }
 
         ///<inheritdoc/>
@@ -541,7 +533,7 @@ namespace Data.Services.Implementation.Reports
                 IQueryable<Report> query = _context.Reports.Include(x => x.User).Where(x => x.UserId == userId.ToString()).AsQueryable();
                 // An empty or whitespace reportType lists every type. A null value throws, and the
                 // catch turns that into a 500.
-                if ((reportType).Trim().Length > 0)
+                if (reportType.Trim().Length > 0)
                     query = query.Where(x => x.ReportTypes == reportType);
 
                 // Filtering applies only when both a search term and a filter type are given. Any
@@ -636,25 +628,25 @@ namespace Data.Services.Implementation.Reports
                 }
                 // The storage object is looked up by the stored Title and renamed to the new title
                 // with the stored title's extension, so the report keeps its file type.
-                var newLocation = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
+                var renameResponse = await _objectStorageService.RenameObject(string.Empty, report.Title, updateReportDto.Title + Path.GetExtension(report.Title), true);
 
-                if (newLocation == null || newLocation.StatusCode != 200)
+                if (renameResponse == null || renameResponse.StatusCode != 200)
                     return new ResponseModel()
                     {
                         Title = "Some Error Occured! please try again later!",
                         StatusCode = 500,
                         Data = null
                     };
-                string tempUrl = "";
-                IDictionary<string, object> d = newLocation;
-                if (d.ContainsKey("Url"))
+                string url = "";
+                IDictionary<string, object> renameValues = renameResponse;
+                if (renameValues.ContainsKey("Url"))
                 {
-                    tempUrl = d["Url"] as string ?? "";
+                    url = renameValues["Url"] as string ?? "";
                 }
                 // The object is renamed in storage before the database is saved. If the save below
                 // throws, the file has already moved while the record keeps its old title and URL.
                 // When the response has no "Url" key, the stored URL becomes empty.
-                report.URL = tempUrl;
+                report.URL = url;
                 report.Title = updateReportDto.Title + Path.GetExtension(report.Title);
                 // Title and URL are saved together in one SaveChanges.
                 await _context.SaveChangesAsync();
