@@ -336,7 +336,7 @@ public class CsvReportGenerator : ICsvReportGenerator
         if (columnHeadings == null || (columnHeadings != null && columnHeadings.Count == 0))
             throw new InvalidOperationException("No column heading found for the provided report.");
 
-        if (includeHeader == true)
+        if (includeHeader)
             csvBuilder.AppendLine(string.Join(",", columnHeadings?.ToArray()));
 
         foreach (var item in data)
@@ -371,19 +371,19 @@ public class CsvReportGenerator : ICsvReportGenerator
 
         using (var memoryStream = new MemoryStream(fileBytes))
         {
-            FormFile formFile1 = new FormFile(memoryStream, 0, memoryStream.Length, "file", fileName)
+            FormFile formFile = new FormFile(memoryStream, 0, memoryStream.Length, "file", fileName)
             {
                 Headers = new HeaderDictionary(),
                 ContentType = "application/csv",
             };
             // The MemoryStream must stay open until the upload completes, which is why the await
             // sits inside the using block.
-            IDictionary<string, object> data1 = await _objectStorageService.CreateObject(string.Empty, formFile1, fileName,true);
+            IDictionary<string, object> resultData = await _objectStorageService.CreateObject(string.Empty, formFile, fileName,true);
 
             // Only the "Url" entry of the storage result is used. If it is missing or not a
             // string, an empty string is returned.
-            if (data1.ContainsKey("Url"))
-                cloudPath = data1["Url"] as string ?? "";
+            if (resultData.ContainsKey("Url"))
+                cloudPath = resultData["Url"] as string ?? "";
         }
         return cloudPath;
     }

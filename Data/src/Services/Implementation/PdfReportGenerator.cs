@@ -89,24 +89,24 @@ namespace Data.Services.Implementation
                            .SimulateBold()
                            .SetMarginBottom(25)
                            .SetTextAlignment(TextAlignment.LEFT));
-                            var table1 = new Table(new float[] { 1, 1, 1, 1, 1 })
+                            var customerProfilesTable = new Table(new float[] { 1, 1, 1, 1, 1 })
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30);
 
-                            AddAnalysisPair(table1, "Total Active Customer Profiles", report?.DashboardKPIsDto?.CustomerKPIsDto?.ActiveCustomers.ToString("N0") ?? "");
-                            AddAnalysisPair(table1, "Satisfied Customers", report?.DashboardKPIsDto?.CustomerKPIsDto?.SatisfiedCustomers.ToString("N0") ?? "");
-                            AddAnalysisPair(table1, "Avg. Customer Satisfaction with Referral Process", report?.DashboardKPIsDto?.CustomerKPIsDto?.AvgCustomerSatisfication.ToString("N0") ?? "");
+                            AddAnalysisPair(customerProfilesTable, "Total Active Customer Profiles", report?.DashboardKPIsDto?.CustomerKPIsDto?.ActiveCustomers.ToString("N0") ?? "");
+                            AddAnalysisPair(customerProfilesTable, "Satisfied Customers", report?.DashboardKPIsDto?.CustomerKPIsDto?.SatisfiedCustomers.ToString("N0") ?? "");
+                            AddAnalysisPair(customerProfilesTable, "Avg. Customer Satisfaction with Referral Process", report?.DashboardKPIsDto?.CustomerKPIsDto?.AvgCustomerSatisfication.ToString("N0") ?? "");
                             // With no "?? \"\"" here, a missing DTO still produces "%" on its own,
                             // because concatenating null gives an empty string.
-                            AddAnalysisPair(table1, "Likelihood to Recommend Referral Service", report?.DashboardKPIsDto?.CustomerKPIsDto?.LikelihoodRecommendReferral.ToString("N0") + "%");
-                            AddAnalysisPair(table1, "Provider Service Satisfaction", report?.DashboardKPIsDto?.CustomerKPIsDto?.ProviderServiceSatisfication.ToString("N0") + "%");
-                            AddAnalysisPair(table1, "Likelihood to Return to Provider", report?.DashboardKPIsDto?.CustomerKPIsDto?.LikelihoodReturnProvider.ToString("N0") + "%");
+                            AddAnalysisPair(customerProfilesTable, "Likelihood to Recommend Referral Service", report?.DashboardKPIsDto?.CustomerKPIsDto?.LikelihoodRecommendReferral.ToString("N0") + "%");
+                            AddAnalysisPair(customerProfilesTable, "Provider Service Satisfaction", report?.DashboardKPIsDto?.CustomerKPIsDto?.ProviderServiceSatisfication.ToString("N0") + "%");
+                            AddAnalysisPair(customerProfilesTable, "Likelihood to Return to Provider", report?.DashboardKPIsDto?.CustomerKPIsDto?.LikelihoodReturnProvider.ToString("N0") + "%");
                             // A missing or empty value shows as "N/A". AddAnalysisPair then
                             // renders it in a smaller font.
-                            AddAnalysisPair(table1, "Lead Source Breakdown", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CustomerKPIsDto?.LeadSourceBreakdown.ToString()) ? report?.DashboardKPIsDto?.CustomerKPIsDto?.LeadSourceBreakdown.ToString() ?? "" : "N/A");
-                            AddAnalysisPair(table1, "Preferred Contact Method Distribution", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CustomerKPIsDto?.PreferredContactMethod.ToString()) ? report?.DashboardKPIsDto?.CustomerKPIsDto?.PreferredContactMethod.ToString() ?? "" : "N/A");
-                            AddAnalysisPair(table1, "Language Preference Distribution", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CustomerKPIsDto?.LanguagePreference.ToString()) ? report?.DashboardKPIsDto?.CustomerKPIsDto?.LanguagePreference.ToString() ?? "" : "N/A");
-                            document.Add(table1);
+                            AddAnalysisPair(customerProfilesTable, "Lead Source Breakdown", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CustomerKPIsDto?.LeadSourceBreakdown.ToString()) ? report?.DashboardKPIsDto?.CustomerKPIsDto?.LeadSourceBreakdown.ToString() ?? "" : "N/A");
+                            AddAnalysisPair(customerProfilesTable, "Preferred Contact Method Distribution", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CustomerKPIsDto?.PreferredContactMethod.ToString()) ? report?.DashboardKPIsDto?.CustomerKPIsDto?.PreferredContactMethod.ToString() ?? "" : "N/A");
+                            AddAnalysisPair(customerProfilesTable, "Language Preference Distribution", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CustomerKPIsDto?.LanguagePreference.ToString()) ? report?.DashboardKPIsDto?.CustomerKPIsDto?.LanguagePreference.ToString() ?? "" : "N/A");
+                            document.Add(customerProfilesTable);
                         }
 
                         //Inbound
@@ -117,19 +117,19 @@ namespace Data.Services.Implementation
                          .SimulateBold()
                          .SetMarginBottom(35)
                          .SetTextAlignment(TextAlignment.LEFT));
-                            var table2 = new Table(new float[] { 1, 1, 1, 1, 1 })
+                            var inboundTable = new Table(new float[] { 1, 1, 1, 1, 1 })
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30)
                                 .SetPadding(5);
 
-                            AddAnalysisPair(table2, "Total Inbound Referrals", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.TotalCount.ToString("N0") ?? "");
-                            AddAnalysisPair(table2, "Pending Inbound Referrals", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.PendingReferrals.ToString("N0") ?? "");
-                            AddAnalysisPair(table2, "Provider Acceptance Rate", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.AcceptanceRate.ToString("N0") + "%");
-                            AddAnalysisPair(table2, "Escalated Referrals", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.EscalatedReferrals.ToString("N0") ?? "");
+                            AddAnalysisPair(inboundTable, "Total Inbound Referrals", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.TotalCount.ToString("N0") ?? "");
+                            AddAnalysisPair(inboundTable, "Pending Inbound Referrals", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.PendingReferrals.ToString("N0") ?? "");
+                            AddAnalysisPair(inboundTable, "Provider Acceptance Rate", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.AcceptanceRate.ToString("N0") + "%");
+                            AddAnalysisPair(inboundTable, "Escalated Referrals", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.EscalatedReferrals.ToString("N0") ?? "");
                             // Shows the rate and the count together. For example, 75 and 12 render
                             // as "75% & 12".
-                            AddAnalysisPair(table2, "Referral Completion Rate and Count", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.ServiceCompletedPercentage.ToString("N0") + "% & " + report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.ServiceCompleted.ToString("N0"));
-                            document.Add(table2);
+                            AddAnalysisPair(inboundTable, "Referral Completion Rate and Count", report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.ServiceCompletedPercentage.ToString("N0") + "% & " + report?.DashboardKPIsDto?.ReferralInboundKPIsDto?.ServiceCompleted.ToString("N0"));
+                            document.Add(inboundTable);
                         }
 
                         //Outbound
@@ -140,18 +140,18 @@ namespace Data.Services.Implementation
                          .SimulateBold()
                          .SetMarginBottom(25)
                          .SetTextAlignment(TextAlignment.LEFT));
-                            var table3 = new Table(new float[] { 1, 1, 1, 1 })
+                            var outboundTable = new Table(new float[] { 1, 1, 1, 1 })
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30);
 
-                            AddAnalysisPair(table3, "Total Outbound Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.TotalCount.ToString("N0") ?? "");
-                            AddAnalysisPair(table3, "Pending Outbound Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.PendingReferrals.ToString("N0") ?? "");
-                            AddAnalysisPair(table3, "Pending Connection", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.PendingConnection.ToString("N0") + "%");
-                            AddAnalysisPair(table3, "Referral Completion Rate and Count", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.ServiceCompletedPercentage.ToString("N0") + "% & " + report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.ServiceCompletedCount.ToString("N0"));
-                            AddAnalysisPair(table3, "Late Acceptance", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.LateAcceptance.ToString("N0") ?? "");
-                            AddAnalysisPair(table3, "Provider Acceptance Rate", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.AcceptanceRate.ToString("N0") + "%");
-                            AddAnalysisPair(table3, "Escalated Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.EscalatedReferrals.ToString("N0") ?? "");
-                            document.Add(table3);
+                            AddAnalysisPair(outboundTable, "Total Outbound Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.TotalCount.ToString("N0") ?? "");
+                            AddAnalysisPair(outboundTable, "Pending Outbound Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.PendingReferrals.ToString("N0") ?? "");
+                            AddAnalysisPair(outboundTable, "Pending Connection", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.PendingConnection.ToString("N0") + "%");
+                            AddAnalysisPair(outboundTable, "Referral Completion Rate and Count", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.ServiceCompletedPercentage.ToString("N0") + "% & " + report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.ServiceCompletedCount.ToString("N0"));
+                            AddAnalysisPair(outboundTable, "Late Acceptance", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.LateAcceptance.ToString("N0") ?? "");
+                            AddAnalysisPair(outboundTable, "Provider Acceptance Rate", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.AcceptanceRate.ToString("N0") + "%");
+                            AddAnalysisPair(outboundTable, "Escalated Referrals", report?.DashboardKPIsDto?.ReferralOutboundKPIsDto?.EscalatedReferrals.ToString("N0") ?? "");
+                            document.Add(outboundTable);
                         }
                         //My Netwrok - Service Categories
                         if (reportTypes.Contains(ReportTypes.MyNetworkServiceCategories))
@@ -161,14 +161,14 @@ namespace Data.Services.Implementation
                          .SimulateBold()
                          .SetMarginBottom(25)
                          .SetTextAlignment(TextAlignment.LEFT));
-                            var table4 = new Table(new float[] { 1, 1 })
+                            var categoriesTable = new Table(new float[] { 1, 1 })
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30);
 
-                            AddAnalysisPair(table4, "Top Category by Referral Volume", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryByReferral?.ToString()) ? report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryByReferral?.ToString() ?? "" : "N/A");
-                            AddAnalysisPair(table4, "Top Category in Network", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryInNetwork?.ToString()) ? report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryInNetwork?.ToString() ?? "" : "N/A");
+                            AddAnalysisPair(categoriesTable, "Top Category by Referral Volume", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryByReferral?.ToString()) ? report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryByReferral?.ToString() ?? "" : "N/A");
+                            AddAnalysisPair(categoriesTable, "Top Category in Network", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryInNetwork?.ToString()) ? report?.DashboardKPIsDto?.CategoryKPIsDto?.TopCategoryInNetwork?.ToString() ?? "" : "N/A");
 
-                            document.Add(table4);
+                            document.Add(categoriesTable);
                         }
 
                         //My Network - Service Locations
@@ -179,15 +179,15 @@ namespace Data.Services.Implementation
                          .SimulateBold()
                          .SetMarginBottom(25)
                          .SetTextAlignment(TextAlignment.LEFT));
-                            var table5 = new Table(new float[] { 1, 1 })
+                            var locationsTable = new Table(new float[] { 1, 1 })
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30);
 
-                            AddAnalysisPair(table5, "Top Location by Referral Volume", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TopLocation?.ToString()) ? report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TopLocation?.ToString() ?? "" : "N/A");
+                            AddAnalysisPair(locationsTable, "Top Location by Referral Volume", !string.IsNullOrEmpty(report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TopLocation?.ToString()) ? report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TopLocation?.ToString() ?? "" : "N/A");
                             // Rendered as cities/states, for example "42/5". A missing DTO renders
                             // as just "/".
-                            AddAnalysisPair(table5, "Total Cities/States in Network", report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TotalCities.ToString("N0")  +"/"+ report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TotalStates.ToString("N0"));
-                            document.Add(table5);
+                            AddAnalysisPair(locationsTable, "Total Cities/States in Network", report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TotalCities.ToString("N0")  +"/"+ report?.DashboardKPIsDto?.EntityLocationsKPIsDto?.TotalStates.ToString("N0"));
+                            document.Add(locationsTable);
                         }
 
                         //Network Management - Network
@@ -198,16 +198,16 @@ namespace Data.Services.Implementation
                          .SimulateBold()
                          .SetMarginBottom(25)
                          .SetTextAlignment(TextAlignment.LEFT));
-                            var table6 = new Table(new float[] { 1, 1, 1, 1, 1 })
+                            var networkTable = new Table(new float[] { 1, 1, 1, 1, 1 })
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30);
 
-                            AddAnalysisPair(table6, "Total Active Entities", report?.DashboardKPIsDto?.EntityMapKPIsVM?.ActiveEntities.ToString("N0") ?? "");
-                            AddAnalysisPair(table6, "Total Active Providers", report?.DashboardKPIsDto?.EntityMapKPIsVM?.ActiveProviders.ToString("N0") ?? "");
-                            AddAnalysisPair(table6, "Total States", report?.DashboardKPIsDto?.EntityMapKPIsVM?.TotalStates .ToString("N0") ?? "");
-                            AddAnalysisPair(table6, "Total Counties", report?.DashboardKPIsDto?.EntityMapKPIsVM?.TotalCounties.ToString("N0") ?? "");
-                            AddAnalysisPair(table6, "Total Cities", report?.DashboardKPIsDto?.EntityMapKPIsVM?.TotalCities.ToString("N0") ?? "");
-                            document.Add(table6);
+                            AddAnalysisPair(networkTable, "Total Active Entities", report?.DashboardKPIsDto?.EntityMapKPIsVM?.ActiveEntities.ToString("N0") ?? "");
+                            AddAnalysisPair(networkTable, "Total Active Providers", report?.DashboardKPIsDto?.EntityMapKPIsVM?.ActiveProviders.ToString("N0") ?? "");
+                            AddAnalysisPair(networkTable, "Total States", report?.DashboardKPIsDto?.EntityMapKPIsVM?.TotalStates .ToString("N0") ?? "");
+                            AddAnalysisPair(networkTable, "Total Counties", report?.DashboardKPIsDto?.EntityMapKPIsVM?.TotalCounties.ToString("N0") ?? "");
+                            AddAnalysisPair(networkTable, "Total Cities", report?.DashboardKPIsDto?.EntityMapKPIsVM?.TotalCities.ToString("N0") ?? "");
+                            document.Add(networkTable);
                         }
 
                         //Entities
@@ -218,16 +218,16 @@ namespace Data.Services.Implementation
                         .SimulateBold()
                         .SetMarginBottom(25)
                         .SetTextAlignment(TextAlignment.LEFT));
-                            // This reuses the name table6 from the block above. That compiles
+                            // This reuses the name entitiesTable from the block above. That compiles
                             // because each block has its own scope.
-                            var table6 = new Table(new float[] { 1, 1, 1})
+                            var entitiesTable = new Table(new float[] { 1, 1, 1})
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30);
 
-                            AddAnalysisPair(table6, "Total Active Entities", report?.DashboardKPIsDto?.EntityKPIsDto?.ActiveCount.ToString("N0") ?? "");
-                            AddAnalysisPair(table6, "Total Inactive Entities", report?.DashboardKPIsDto?.EntityKPIsDto?.InActiveCount.ToString("N0") ?? "");
-                            AddAnalysisPair(table6, "Total Pending Entities", report?.DashboardKPIsDto?.EntityKPIsDto?.PendingCount.ToString("N0") ?? "");
-                            document.Add(table6);
+                            AddAnalysisPair(entitiesTable, "Total Active Entities", report?.DashboardKPIsDto?.EntityKPIsDto?.ActiveCount.ToString("N0") ?? "");
+                            AddAnalysisPair(entitiesTable, "Total Inactive Entities", report?.DashboardKPIsDto?.EntityKPIsDto?.InActiveCount.ToString("N0") ?? "");
+                            AddAnalysisPair(entitiesTable, "Total Pending Entities", report?.DashboardKPIsDto?.EntityKPIsDto?.PendingCount.ToString("N0") ?? "");
+                            document.Add(entitiesTable);
                         }
 
                         //Service Provider
@@ -238,14 +238,14 @@ namespace Data.Services.Implementation
                         .SimulateBold()
                         .SetMarginBottom(25)
                         .SetTextAlignment(TextAlignment.LEFT));
-                            var table7 = new Table(new float[] { 1, 1, 1 })
+                            var serviceProvidersTable = new Table(new float[] { 1, 1, 1 })
                                 .SetWidth(UnitValue.CreatePercentValue(100))
                                 .SetMarginBottom(30);
 
-                            AddAnalysisPair(table7, "Total Active Service Providers", report?.DashboardKPIsDto?.SPKPIsDto?.ActiveCount.ToString("N0") ?? "");
-                            AddAnalysisPair(table7, "Total Inactive Service Providers", report?.DashboardKPIsDto?.SPKPIsDto?.InActiveCount.ToString("N0") ?? "");
-                            AddAnalysisPair(table7, "Total Pending Service Provider", report?.DashboardKPIsDto?.SPKPIsDto?.PendingCount.ToString("N0") ?? "");
-                            document.Add(table7);
+                            AddAnalysisPair(serviceProvidersTable, "Total Active Service Providers", report?.DashboardKPIsDto?.SPKPIsDto?.ActiveCount.ToString("N0") ?? "");
+                            AddAnalysisPair(serviceProvidersTable, "Total Inactive Service Providers", report?.DashboardKPIsDto?.SPKPIsDto?.InActiveCount.ToString("N0") ?? "");
+                            AddAnalysisPair(serviceProvidersTable, "Total Pending Service Provider", report?.DashboardKPIsDto?.SPKPIsDto?.PendingCount.ToString("N0") ?? "");
+                            document.Add(serviceProvidersTable);
                         }
                     }                        
                 }
@@ -266,20 +266,16 @@ namespace Data.Services.Implementation
                         {
                             Headers = new HeaderDictionary(), ContentType = "application/pdf"
                         };
-                        IDictionary<string, object> dto = await objectStorageService.CreateObject(cloudStoragePath, file, fileName);
+                        IDictionary<string, object> resultData = await objectStorageService.CreateObject(cloudStoragePath, file, fileName);
                         // When the storage response has no "Url" key, an empty string is returned
                         // rather than an error.
-                        if (dto.ContainsKey("Url"))
+                        if (resultData.ContainsKey("Url"))
                         {
-                            url = dto["Url"] as string ?? "";
+                            url = resultData["Url"] as string ?? "";
                         }
                     }
                 }
                 return url;
-            }
-            catch (Exception)
-            {
-                throw;
             }
             finally
             {
@@ -516,11 +512,11 @@ namespace Data.Services.Implementation
                     };
                     // This upload passes an empty storage path plus an extra flag. The filePath
                     // argument is used only as the local scratch file.
-                    IDictionary<string, object> dto = await objectStorageService.CreateObject(string.Empty, file, fileName, true);
+                    IDictionary<string, object> resultData = await objectStorageService.CreateObject(string.Empty, file, fileName, true);
 
-                    if (dto.ContainsKey("Url"))
+                    if (resultData.ContainsKey("Url"))
                     {
-                        url = dto["Url"] as string ?? "";
+                        url = resultData["Url"] as string ?? "";
                     }
 
                     // The local file is deleted only after a successful upload. If an exception

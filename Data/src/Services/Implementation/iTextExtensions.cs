@@ -15,10 +15,6 @@ namespace Data.Services.Implementation
 
         public static Cell AddStyle(this Cell cell, Style style)
         {
-            foreach (var p in style.GetType().GetProperties())
-            {
-            }
-
             return cell;
         }
     }
