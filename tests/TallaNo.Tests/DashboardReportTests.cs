@@ -9,6 +9,8 @@ using System.Text.Json;
 
 namespace TallaNo.Tests;
 
+// Report files are written under their title in the working folder, so report tests run one at a time.
+[Collection("Reports")]
 public class DashboardReportTests : IClassFixture<TestApp>
 {
     private readonly TestApp app;

@@ -3,6 +3,8 @@ using System.Net.Http.Json;
 
 namespace TallaNo.Tests;
 
+// Report files are written under their title in the working folder, so report tests run one at a time.
+[Collection("Reports")]
 public class ReportLifecycleTests : IClassFixture<TestApp>
 {
     private readonly TestApp app;
